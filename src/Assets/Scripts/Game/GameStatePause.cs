@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GameStatePause : BaseGameState
+{
+    public GameStatePause()
+    {
+        state = GameStateEnum.Over;
+    }
+
+}
