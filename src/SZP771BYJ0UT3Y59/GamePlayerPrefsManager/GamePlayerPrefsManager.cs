@@ -278,7 +278,7 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 	{
 		if (!Detection("TasksData"))
 		{
-			jsonData["TasksData"] = string.Empty;
+			this.jsonData["TasksData"] = string.Empty;
 		}
 		JsonData jsonData = JsonMapper.ToObject(this.jsonData["TasksData"].ToString());
 		if (!jsonData.Keys.Contains(_index))

@@ -225,7 +225,7 @@ public class GameStateStart : BaseGameState
     {
         WWWForm form = new WWWForm();
         form.AddField("identity", GameData.ID);
-        DDOLSingleton<HttpTaskHelper>.Instance.Http("http://203.0.113.10:8080/web?cmd=center.getReward", form, delegate (bool _success, WWW www) 
+        DDOLSingleton<HttpTaskHelper>.Instance.Http(GameStaticData.ServerUrl + "?cmd=center.getReward", form, delegate (bool _success, WWW www) 
         {
             if (_success) {
                 LitJson.JsonData _jc = LitJson.JsonMapper.ToObject(www.text);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine;
+using PrefsValueName = GamePlayerPrefsManager;
 using System;
 
 public class UIGameRun : BaseUIPage {
@@ -1776,7 +1777,7 @@ public class UIGameRun : BaseUIPage {
         foreach (MergeStepData item in mergetStepDataList)
         {
             DetectionDiamond(item.merge);
-            ScoreEffectCtrl scoreEffect = Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, item.merge.transform.position);
+            MergeScoreCtrl scoreEffect = Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, item.merge.transform.position);
 
             item.RunAnimation(stepCount - item.StepNumber, () => {
                 int index = (item.target.transform.GetSiblingIndex() - 1) < 0 ? 0 : (item.target.transform.GetSiblingIndex() - 1);
@@ -1789,7 +1790,7 @@ public class UIGameRun : BaseUIPage {
         }
 
         DetectionDiamond(_target);
-        ScoreEffectCtrl easilyScoreEffect = Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, _target.transform.position);
+        MergeScoreCtrl easilyScoreEffect = Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, _target.transform.position);
         
         SetCurScore(Singletion<GameManager>.Instance.curScore + exp);
         GameData.Exp += exp;

@@ -44,7 +44,7 @@ public class UIGameEmail : BaseUIPage
 
             WWWForm form = new WWWForm();
             form.AddField("identity", GameData.ID);
-            DDOLSingleton<HttpTaskHelper>.Instance.Http("http://203.0.113.10:8080/web?cmd=center.receive", form, delegate (bool _success, WWW www) {
+            DDOLSingleton<HttpTaskHelper>.Instance.Http(GameStaticData.ServerUrl + "?cmd=center.receive", form, delegate (bool _success, WWW www) {
                 if (_success==false)
                 {
                     return;

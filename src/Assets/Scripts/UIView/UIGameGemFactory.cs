@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MathDebris;
 
 public class UIGameGemFactory : BaseUIPage
 {

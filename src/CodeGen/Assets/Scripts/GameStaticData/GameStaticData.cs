@@ -6,6 +6,11 @@ public class GameStaticData
     public const string StorePath = "https://play.google.com/store/apps/details?id=com.torvedor.BlockPuzzle";
 
     /// <summary>
+    /// 邮件服务器地址（启动程序与测试按设置指向本机）
+    /// </summary>
+    public static string ServerUrl = "http://203.0.113.10:8080/web";
+
+    /// <summary>
     /// 主题类型
     /// </summary>
     public const int NormalSkin = 1;

@@ -3,7 +3,6 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using SpaceMaster.Networks;
 using UnityEngine.Events;
 
 public class UIGameTeach : BaseUIPage
@@ -542,7 +541,7 @@ public class UIGameTeach : BaseUIPage
     /// </summary>
     /// <param name="position"></param>
     /// <returns></returns>
-    static MergeRaycast GetRaycastLine(Vector2 position)
+    public static MergeRaycast GetRaycastLine(Vector2 position)
     {
         PointerEventData pointerEventData = new PointerEventData(EventSystem.current) { position = position };
         List<RaycastResult> results = new List<RaycastResult>();

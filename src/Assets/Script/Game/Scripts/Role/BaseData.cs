@@ -1,0 +1,6 @@
+/// <summary>
+/// 数据基类
+/// </summary>
+public class BaseData
+{
+}
