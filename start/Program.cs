@@ -9,7 +9,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Program
+public static class GameStart
 {
     public const string Help = "commands: run <seconds> | click <path> | drag <path> <x> <y> | background | foreground | screen [path prefix] | help | quit";
 
@@ -29,12 +29,25 @@ public static class Program
             mailServer.Start();
             server = mailServer.Url;
         }
+        realTime = true;
         Start(prefs, server);
         Console.WriteLine(Help);
         string line;
         while ((line = Console.ReadLine()) != null && Command(line, Console.Out)) { }
         mailServer?.Dispose();
         return 0;
+    }
+
+    /// <summary>Frames keep pace with the clock (as the player does) when typed at; tests run them at once.</summary>
+    public static bool realTime;
+
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += Player.frameStep)
+        {
+            Player.Frame();
+            if (realTime) System.Threading.Thread.Sleep((int)(Player.frameStep * 1000));
+        }
     }
 
     /// <summary>Loads scene 0 and runs until the logo has given way to scene 1.</summary>
@@ -44,7 +57,7 @@ public static class Program
         GameStaticData.ServerUrl = serverUrl;
         Player.sceneLoader = BuildScene;
         BuildScene(0);
-        Player.Run(2f);
+        Run(2f);
     }
 
     public static void BuildScene(int index)
@@ -80,7 +93,7 @@ public static class Program
             case "quit":
                 return false;
             case "run":
-                Player.Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
                 break;
             case "click":
             case "drag":
@@ -92,15 +105,15 @@ public static class Program
                 }
                 if (words[0] == "click") Player.Click(go);
                 else Player.Drag(go, new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
-                Player.Run(1f);
+                Run(1f);
                 break;
             case "background":
                 Player.Pause(true);
-                Player.Run(0.5f);
+                Run(0.5f);
                 break;
             case "foreground":
                 Player.Pause(false);
-                Player.Run(0.5f);
+                Run(0.5f);
                 break;
             case "screen":
                 output.Write(Screen(words.Length > 1 ? words[1] : ""));
