@@ -77,6 +77,24 @@ public sealed class GameHost : IDisposable
         Run(1f);
     }
 
+    /// <summary>Drags the front card of the game onto the tile at column, line and lets go there.</summary>
+    public void DropCard(int column, int line, float settle = 3f)
+    {
+        Player.Drag(Game.cardCtrls[0].gameobject, Player.ScreenPosition(Game.mergeItemCtrls[column][line].transform));
+        Run(settle);
+    }
+
+    /// <summary>A launch on a played save, then Play on the start page: a normal game with its board and cards.</summary>
+    public GameHost PlayNormal(Action<GamePlayerPrefsManager> setup = null)
+    {
+        LaunchPlayed(setup);
+        UIManager.Instance.ClosePage<UIGameChallenge>();
+        UIManager.Instance.ClosePage<UIGameDailyReward>();
+        Click("UIRoot/UIGameStart/Anchors_Down/Button_Start");
+        Run(3f);
+        return this;
+    }
+
     public string Text(string path) => Find(path).GetComponent<Text>().text;
 
     public static void ResetStatics()
