@@ -60,10 +60,11 @@ public class UIManager
         {
             pageStack.Add(page);
         }
+        BaseUIPage[] others = pageStack.ToArray();
         page.Show();
         if (page.mode == UIPageMode.HideOther)
         {
-            foreach (BaseUIPage other in pageStack.ToArray())
+            foreach (BaseUIPage other in others)
             {
                 if (other != page && other.isShow && other.type != UIPageType.Fixed)
                 {

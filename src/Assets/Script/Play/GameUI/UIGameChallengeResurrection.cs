@@ -99,6 +99,7 @@ public class UIGameChallengeResurrection : BaseUIPage
         Singleton<GamePlayerPrefsManager>.Instance.SaveData("ChallengeReviveCount", Singletion<GameManager>.Instance.ReviveCount);
         Singletion<GameManager>.Instance.isFinish = false;
         Singletion<GameManager>.Instance.challengeStep += 5;
+        Singleton<GamePlayerPrefsManager>.Instance.SaveData("ChallengeStep", Singletion<GameManager>.Instance.challengeStep);
         UIManager.Instance.GetPage<UIGameRun>().SupplyCardFull();
         Singletion<GameManager>.Instance.isDrag = true;
     }
