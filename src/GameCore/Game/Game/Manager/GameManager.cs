@@ -370,6 +370,7 @@ public class GameManager : Singletion<GameManager>
             }
         }
         Singleton<GamePlayerPrefsManager>.Instance.SaveMergeNumberInfo(datas);
+        SaveDiamondMerge();
     }
     public void SaveCardNumber()
     {
