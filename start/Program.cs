@@ -88,6 +88,8 @@ public static class GameStart
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return true;
+        int pathEnd = words[0] == "drag" ? words.Length - 2 : words.Length; // a path may hold spaces ("Scroll View")
+        if (pathEnd > 2) words = new[] { words[0], string.Join(" ", words[1..pathEnd]) }.Concat(words[pathEnd..]).ToArray();
         switch (words[0])
         {
             case "quit":

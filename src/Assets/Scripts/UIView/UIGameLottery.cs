@@ -345,7 +345,7 @@ public class UIGameLottery : BaseUIPage
         TimeReckon reckonAddToken = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);
         reckonAddToken.StartTimerForSecond(1f, delegate () {
             int curToken = GameData.GameToken;
-            GameData.GameToken += _tokenCount;
+            GameData.GameToken = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("PlayerToken");
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken",GameData.GameToken);
             Singletion<GameManager>.Instance.SetCurToken(curToken);
         });

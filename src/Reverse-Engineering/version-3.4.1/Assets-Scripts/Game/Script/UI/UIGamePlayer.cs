@@ -63,6 +63,7 @@ public class UIGamePlayer : BaseUIPage {
 		playBtn = transform.Find ("Button_StartGame").GetComponent<Button> ();
 		playBtn.onClick.AddListener (() => {
 			playBtn.PlayAudio();
+			Singletion<GameManager>.Instance.gameType = GameType.Normal;
 			GameStateManager.Instance.EnterNextState(GameStateEnum.Run);
 		});
 		buyBtn = transform.Find ("Button_BuyPlayer").GetComponent<Button> ();
