@@ -59,10 +59,6 @@ public class CardCtrl : BaseCtrl, IUIAnimator
         if (downAction != null) { downAction(eventData); return; }
         if (MergeAction == null || !Singletion<GameManager>.Instance.isDrag) return;
         isPress = true;
-        if (Singletion<GameManager>.Instance.isCourse)
-        {
-            UIManager.Instance.ClosePage<UIGameCourse>();
-        }
     }
 
     public void OnDrag(PointerEventData eventData)
@@ -94,6 +90,10 @@ public class CardCtrl : BaseCtrl, IUIAnimator
         MergeItemCtrl merge = curMerge.mergeItem;
         curMerge = null;
         Singletion<GameManager>.Instance.isDrag = false;
+        if (Singletion<GameManager>.Instance.isCourse)
+        {
+            UIManager.Instance.ClosePage<UIGameCourse>();
+        }
         Singletion<GameManager>.Instance.cardCtrls.Remove(this);
         if (Singletion<GameManager>.Instance.gameType == GameType.Normal)
         {
