@@ -180,7 +180,7 @@ public class GameSdkManager : Singleton<GameSdkManager> {
 			GameStateManager.Instance.EnterNextState(GameStateEnum.Over);
 			UIManager.Instance.ClosePage<UIGameMoreGems>();
 		} else if (rewardType == Lottery) {
-
+			UIManager.Instance.GetPage<UIGameLottery>().WatchAdsCallback();
 		} else if (rewardType == DoubleDebris) {
 			GameData.DebrisCount += Singletion<GameManager>.Instance.debrisCount;
 			GameData.DebrisCount = GameData.DebrisCount >= 200 ? 200 : GameData.DebrisCount;

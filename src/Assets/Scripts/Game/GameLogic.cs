@@ -109,7 +109,7 @@ public class GameLogic:MonoBehaviour
 			return;
 		}
 		System.DateTime _lastDate=System.Convert.ToDateTime (_lastTime);
-		int _day = _lastDate.Day - _dateTime.Day;
+		int _day = (_lastDate.Date - _dateTime.Date).Days;
 		if (_day < 0) {
 			Singleton<GamePlayerPrefsManager>.Instance.SaveData ("SubscribeDate", string.Empty);
 			Singleton<GamePlayerPrefsManager>.Instance.SaveData ("Subscribe", 0);
