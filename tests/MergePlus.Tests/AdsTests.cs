@@ -21,14 +21,6 @@ public class AdsTests
     static void Pay() => PlatformUtil.Instance().PayNextPurchase();
     static void OpenGate() => GameHost.Game.lastInterstitialDate = DateTime.Now.AddSeconds(-300);
 
-    /// <summary>A host whose mail server (on its own thread) does not write into Log.</summary>
-    static GameHost Host()
-    {
-        GameHost host = new GameHost();
-        host.Mail.Log = _ => { };
-        return host;
-    }
-
     /// <summary>Tile (c,l) holds 10+5c+l (none equal) unless set.</summary>
     static List<List<int>> Board((int c, int l, int n)[] set)
     {
@@ -63,7 +55,7 @@ public class AdsTests
     [Fact]
     public void FreeGemByAdGivesOneGemWithTheRewardPageAndWaitsTenMinutes()
     {
-        using GameHost host = Host().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         string free = Start + "Anchors_UpRight/ButtonFrame/Button_FreeDiamond";
         Assert.False(Player.Click(host.Find(free)));
         GameHost.Game.nextFreeDate = DateTime.Now;
@@ -90,7 +82,7 @@ public class AdsTests
     [Fact]
     public void ReviveByAdInBothResurrectionPagesRefillsTheCards()
     {
-        using GameHost host = Host().PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("PlayerRevive", 2); });
+        using GameHost host = new GameHost().PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("PlayerRevive", 2); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameResurrection>());
         host.Click("UIRoot/UIGameResurrection/Static_Image_Bg/Button_WatchAds");
@@ -113,7 +105,7 @@ public class AdsTests
     public void AdsDoubleTheDailyLevelUpChallengeFragmentAndFoundGemRewards()
     {
         // daily reward, day 1 (5 gems): doubled to 10
-        using GameHost host = Host().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         host.Click("UIRoot/UIGameDailyReward/Button_Double");
         host.Run(1f);
         Assert.Contains("[SDK] OnShowAdRewarded DoubleDailyReward", host.Log);
@@ -170,7 +162,7 @@ public class AdsTests
     [Fact]
     public void InterstitialsLeadOnFromPausePlayAgainHomeAndARefusedChallengeRevive()
     {
-        using GameHost host = Host().PlayNormal(p => p.SaveData("PlayerLevel", 15));
+        using GameHost host = new GameHost().PlayNormal(p => p.SaveData("PlayerLevel", 15));
         host.Click(Run + "Anchors_Up/Button_Pause");
         Assert.Contains("[SDK] OnShowAdInterstitial Pause", host.Log);
         Assert.True(GameHost.Shown<UIGamePause>());
@@ -205,7 +197,7 @@ public class AdsTests
     [Fact]
     public void BackgroundAndBackShowsAnInterstitialAtMostEveryFiveMinutesAndABannerTwoMinutesAfterStart()
     {
-        using GameHost host = Host().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         host.Run(118f);
         Assert.DoesNotContain("[SDK] OnShowAdBanner", host.Log);
         host.Run(2f);
@@ -224,7 +216,7 @@ public class AdsTests
     [Fact]
     public void ShopPacksAndRemoveAdsAskBillingAndOnlyAPaidAnswerGrants()
     {
-        using GameHost host = Host().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         host.Click(Start + "Anchors_Down/Button_Shop");
         foreach (string item in new[] { "ShopItem1", "ShopItem2", "ShopItem3", "NoAds" }) host.Click(Grid + item + "/Button_Buy");
         Assert.Equal(new[] { "gems1 3.99", "gems2 5.99", "gems3 9.99", "mp_removeads 3.99" }.Select(g => "[SDK] OnBuyGoogs " + g + " 1 -> unpaid"),
@@ -262,7 +254,7 @@ public class AdsTests
     [Fact]
     public void SubscriptionAsksBillingOpensTheLinksAndAPaidWeekGivesGemsEachDayUntilItsEnd()
     {
-        using GameHost host = Host().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         host.Click(Start + "Anchors_Right/Button_Subscription");
         foreach (string b in new[] { "Button_Week", "Button_Month", "Button_Restore", "Button_PrivacyPolicy", "Button_Server" }) host.Click(Sub + b);
         Assert.Contains("[SDK] OnBuySubscribe week_subscribe 4.99 0 -> unpaid", host.Log);
@@ -296,7 +288,7 @@ public class AdsTests
     [Fact]
     public void GemFactoryShowsFragmentsOutOfTwoHundredAndCollectAsksBillingFromAHundred()
     {
-        using GameHost host = Host().LaunchPlayed(p => { p.SaveData("PlayerLevel", 5); p.SaveData("DebrisCount", 99); });
+        using GameHost host = new GameHost().LaunchPlayed(p => { p.SaveData("PlayerLevel", 5); p.SaveData("DebrisCount", 99); });
         const string F = "UIRoot/UIGameGemFactory/";
         host.Click(Start + "Anchors_UpRight/ButtonFrame/Button_GemFactory");
         Assert.Equal(("99", "80"), (host.Text(F + "Static_Description/Text_1.25"), host.Text(F + "Static_Description/Text_1")));
@@ -320,7 +312,7 @@ public class AdsTests
     public void RateAndNoAdsPromptsFollowTheResultAndLeadToTheStoreAndTheShop()
     {
         // the first result, after ten games: both prompts
-        using GameHost host = Host().PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("GameCount", 10); });
+        using GameHost host = new GameHost().PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("GameCount", 10); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameResult>() && GameHost.Shown<UIGameEvaluate>() && GameHost.Shown<UIGameNoAdsPromotion>());
         host.Click("UIRoot/UIGameEvaluate/Static_Image_Bg/Star/Button_Ok");
@@ -344,7 +336,7 @@ public class AdsTests
     [Fact]
     public void StartPagePraiseAndShareReachTheSdkAndTheRankButtonStaysHidden()
     {
-        using GameHost host = Host().LaunchPlayed(p => p.SaveData("PlayerScore", 345));
+        using GameHost host = new GameHost().LaunchPlayed(p => p.SaveData("PlayerScore", 345));
         host.Run(0.5f);
         const string Frame = Start + "Anchors_Up/Button_Animation/ButtonFrame/";
         host.Click(Frame + "Button_Praise");
@@ -358,7 +350,7 @@ public class AdsTests
     [Fact]
     public void SdkCallBackRules()
     {
-        using GameHost host = Host().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         UIManager.Instance.ShowPage<UIGameShop>();
 
         // an unknown message and a reward with count 0 do nothing

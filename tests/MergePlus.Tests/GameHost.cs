@@ -16,12 +16,14 @@ using Xunit;
 public sealed class GameHost : IDisposable
 {
     public readonly List<string> Log = new List<string>();
+    /// <summary>The mail server's lines: it answers on its own thread, so they are kept apart from Log.</summary>
+    public readonly System.Collections.Concurrent.ConcurrentQueue<string> MailLog = new System.Collections.Concurrent.ConcurrentQueue<string>();
     public readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "mergeplus-test-" + Guid.NewGuid().ToString("N") + ".json");
     public readonly MailServer Mail;
 
     public GameHost(params Mail[] mail)
     {
-        Mail = new MailServer(mail, 0) { Log = line => Log.Add(line) };
+        Mail = new MailServer(mail, 0) { Log = MailLog.Enqueue };
         Mail.Start();
     }
 

@@ -25,13 +25,6 @@ public class MenuTests
     }
 
     /// <summary>A host whose mail server does not write into Log (it writes from its own thread while tests read Log).</summary>
-    static GameHost QuietHost(params Mail[] mail)
-    {
-        GameHost host = new GameHost(mail);
-        host.Mail.Log = _ => { };
-        return host;
-    }
-
     static int DaysMarked() => Enumerable.Range(0, 7).Count(i => Active(Daily + "Content/Child" + i + "/Static_Image"));
 
     [Fact]
@@ -91,7 +84,7 @@ public class MenuTests
     [Fact]
     public void SettingsSwitchSoundMusicAndVibrationAndKeepThemAcrossARestart()
     {
-        using GameHost host = QuietHost().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         Home();
         host.Click(Settings);
         Assert.Equal("UID:" + GameData.ID, host.Text(S + "Text_UserID"));
@@ -238,7 +231,7 @@ public class MenuTests
     public void LotteryFreeAdAndGemSpinsTurnStopAndAddTheWonGemsOnce()
     {
         // LotteryCount 0: what GameStateStart.DetectionLottery (never called) sets before it opens the page
-        using GameHost host = QuietHost().LaunchPlayed(p => p.SaveData("LotteryCount", 0));
+        using GameHost host = new GameHost().LaunchPlayed(p => p.SaveData("LotteryCount", 0));
         Home();
         UIManager.Instance.ShowPage<UIGameLottery>();
         const string L = "UIRoot/UIGameLottery/";
@@ -268,7 +261,7 @@ public class MenuTests
     [Fact]
     public void NotAdsClosesAndBuyAsksBilling()
     {
-        using GameHost host = QuietHost().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         UIManager.Instance.ShowPage<UIGameNotAds>();
         host.Click("UIRoot/UIGameNotAds/Request/Static_Image_Bg/Button_Buy");
         Assert.Contains("[SDK] OnBuyGoogs mp_removeads 3.99 0 -> unpaid", host.Log);
@@ -281,7 +274,7 @@ public class MenuTests
     public void PlayerPageBackStartGameAndTheEightHourFreeGemTimer()
     {
         const string P = "UIRoot/UIGamePlayer/";
-        using GameHost host = QuietHost().LaunchPlayed();
+        using GameHost host = new GameHost().LaunchPlayed();
         Home();
         UIManager.Instance.ShowPage<UIGamePlayer>();
         Assert.False(GameHost.Shown<UIGameStart>());

@@ -38,7 +38,7 @@ public class StartTests
         Assert.True(GameHost.Shown<UIGameChallenge>());
         Assert.True(host.RunUntil(() => GameHost.Game.mailList.Count > 0));
         Assert.Equal(20, GameHost.Game.mailList.Single().rewardCount);
-        Assert.Contains(host.Log, l => l.Contains("center.getReward") && l.Contains("identity=" + id));
+        Assert.Contains(host.MailLog, l => l.Contains("center.getReward") && l.Contains("identity=" + id));
     }
 
     [Fact]
