@@ -165,8 +165,7 @@ public class ChallengeTests
     [Fact]
     public void LeavingMidChallengeAndStartingAgainBringsTheRunBack()
     {
-        using GameHost host = new GameHost().LaunchPlayed(Tasks);
-        host.Click(Page + "Task2/Button_Play");
+        using GameHost host = new GameHost().LaunchPlayed(SavedRun(10, 1, 1, 1));
         host.Run(2f);
         host.DropCard(2, 2);
         int[] board = Board();
