@@ -49,7 +49,6 @@ public class UIManager
         {
             page = new T();
             pages.Add(typeof(T), page);
-            page.data = _data;
             page.Load(root.transform);
             page.gameobject.SetActive(false);
         }
