@@ -15,30 +15,12 @@ public class AdsTests
     static int Int(string key) => GameHost.Prefs.GetIntData(key);
     static int Token => Int("PlayerToken");
     static DateTime SubscribeEnd => Convert.ToDateTime(GameHost.Prefs.GetStringData("SubscribeDate")).Date;
-    static bool Active(string path) => GameStart.Lookup(path) != null;
     static int Count(GameHost host, string line) => host.Log.Count(l => l == line);
     static void Sdk(string message) => Singleton<GameSdkManager>.Instance.SDKCallBack(message);
     static void Pay() => PlatformUtil.Instance().PayNextPurchase();
     static void OpenGate() => GameHost.Game.lastInterstitialDate = DateTime.Now.AddSeconds(-300);
 
     /// <summary>Tile (c,l) holds 10+5c+l (none equal) unless set.</summary>
-    static List<List<int>> Board((int c, int l, int n)[] set)
-    {
-        List<List<int>> board = Enumerable.Range(0, 5).Select(c => Enumerable.Range(0, 5).Select(l => 10 + 5 * c + l).ToList()).ToList();
-        foreach (var t in set) board[t.c][t.l] = t.n;
-        return board;
-    }
-
-    /// <summary>A saved normal game to resume, with the given cards.</summary>
-    static Action<GamePlayerPrefsManager> Saved(int[] cards, params (int c, int l, int n)[] set) => p =>
-    {
-        p.SaveData("HaveGame", 1);
-        p.SaveData("GameMaxNumber", 5);
-        p.SaveData("GameScore", 0);
-        p.SaveMergeNumberInfo(Board(set));
-        p.SaveCardNumberInfo(cards.ToList());
-    };
-
     /// <summary>A saved run of challenge 3 (two 7s, 10 gems), today's tasks 1, 3, 5 open.</summary>
     static Action<GamePlayerPrefsManager> SavedChallenge(int step, int[] cards, params (int c, int l, int n)[] set) => p =>
     {
@@ -48,7 +30,7 @@ public class AdsTests
         p.SaveData("ChallengeIndex", 3);
         p.SaveData("ChallengeStep", step);
         p.SaveData("ChallengeReviveCount", 1);
-        p.SaveChallengeMergeNumberInfo(Board(set));
+        p.SaveChallengeMergeNumberInfo(GameHost.DistinctBoard(set));
         p.SaveChallengeCardNumberInfo(cards.ToList());
     };
 
@@ -82,7 +64,7 @@ public class AdsTests
     [Fact]
     public void ReviveByAdInBothResurrectionPagesRefillsTheCards()
     {
-        using GameHost host = new GameHost().PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("PlayerRevive", 2); });
+        using GameHost host = new GameHost().PlayNormal(p => { GameHost.SavedGame(new[] { 1 })(p); p.SaveData("PlayerRevive", 2); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameResurrection>());
         host.Click("UIRoot/UIGameResurrection/Static_Image_Bg/Button_WatchAds");
@@ -110,10 +92,10 @@ public class AdsTests
         host.Run(1f);
         Assert.Contains("[SDK] OnShowAdRewarded DoubleDailyReward", host.Log);
         Assert.Equal((30, 30), (GameData.GameToken, Token));
-        Assert.False(Active("UIRoot/UIGameDailyReward/Button_Double"));
+        Assert.False(GameHost.Active("UIRoot/UIGameDailyReward/Button_Double"));
 
         // level up (one gem): the ad gives two
-        host.PlayNormal(Saved(new[] { 1, 1, 1, 1, 1 }, (0, 0, 1), (1, 0, 2), (2, 0, 2)));
+        host.PlayNormal(GameHost.SavedGame(new[] { 1, 1, 1, 1, 1 }, (0, 0, 1), (1, 0, 2), (2, 0, 2)));
         host.DropCard(0, 0);
         Assert.True(GameHost.Shown<UIGameLevelUp>());
         host.Click("UIRoot/UIGameLevelUp/Level/Button_WatchAds");
@@ -125,7 +107,7 @@ public class AdsTests
         // fragments after a chain of four merges from level 5: the ad adds as many again
         host.PlayNormal(p =>
         {
-            Saved(new[] { 1, 1, 1, 1, 1 }, (0, 0, 4), (1, 0, 5), (2, 0, 5), (1, 1, 6), (2, 1, 6), (1, 2, 7), (2, 2, 7), (1, 3, 8), (2, 3, 8))(p);
+            GameHost.SavedGame(new[] { 1, 1, 1, 1, 1 }, (0, 0, 4), (1, 0, 5), (2, 0, 5), (1, 1, 6), (2, 1, 6), (1, 2, 7), (2, 2, 7), (1, 3, 8), (2, 3, 8))(p);
             p.SaveData("PlayerLevel", 5);
         });
         GameHost.Game.lastDebrisDate = DateTime.Now.AddSeconds(-60);
@@ -136,10 +118,10 @@ public class AdsTests
         host.Click(Run + "Anchors_UpLeft/Button_Double");
         Assert.Contains("[SDK] OnShowAdRewarded DoubleDebris", host.Log);
         Assert.Equal((2 * debris, 2 * debris), (GameData.DebrisCount, Int("DebrisCount")));
-        Assert.False(Active(Run + "Anchors_UpLeft/Button_Double"));
+        Assert.False(GameHost.Active(Run + "Anchors_UpLeft/Button_Double"));
 
         // gems found in a game, at its end (UIGameMoreGems): the ad adds them again, then the result
-        host.PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("RewardDiamond", 3); p.SaveData("PlayerToken", 20); });
+        host.PlayNormal(p => { GameHost.SavedGame(new[] { 1 })(p); p.SaveData("RewardDiamond", 3); p.SaveData("PlayerToken", 20); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameMoreGems>());
         host.Click("UIRoot/UIGameMoreGems/Static_Image_Bg/Button_WatchAds");
@@ -151,7 +133,7 @@ public class AdsTests
         // a won challenge (10 gems): the ad gives 20 and goes home
         host.LaunchPlayed(p => { SavedChallenge(10, new[] { 1 }, (0, 0, 7), (4, 0, 7))(p); p.SaveData("PlayerToken", 20); });
         host.Run(3f);
-        Assert.True(Active("UIRoot/UIGameChallengeResult/Win"));
+        Assert.True(GameHost.Active("UIRoot/UIGameChallengeResult/Win"));
         host.Click("UIRoot/UIGameChallengeResult/Win/Button_WatchAdsGet");
         Assert.Contains("[SDK] OnShowAdRewarded DoubleChallenge", host.Log);
         host.Run(3f);
@@ -191,7 +173,7 @@ public class AdsTests
         host.DropCard(4, 4);
         host.Click("UIRoot/UIGameChallengeResurrection/Static_Image_Bg/Button_Close");
         Assert.Contains("[SDK] OnShowAdInterstitial Result", host.Log);
-        Assert.True(Active("UIRoot/UIGameChallengeResult/Lose"));
+        Assert.True(GameHost.Active("UIRoot/UIGameChallengeResult/Lose"));
     }
 
     [Fact]
@@ -293,8 +275,8 @@ public class AdsTests
         host.Click(Start + "Anchors_UpRight/ButtonFrame/Button_GemFactory");
         Assert.Equal(("99", "80"), (host.Text(F + "Static_Description/Text_1.25"), host.Text(F + "Static_Description/Text_1")));
         Assert.Equal(99 / 200f, host.Find(F + "ProgressBar/Image_ProgressBar").GetComponent<Image>().fillAmount);
-        Assert.False(Active(F + "Button_UnLock"));
-        Assert.True(Active(F + "Image_Lock"));
+        Assert.False(GameHost.Active(F + "Button_UnLock"));
+        Assert.True(GameHost.Active(F + "Image_Lock"));
         host.Click(F + "Button_Close");
 
         GameData.DebrisCount = 150;
@@ -312,7 +294,7 @@ public class AdsTests
     public void RateAndNoAdsPromptsFollowTheResultAndLeadToTheStoreAndTheShop()
     {
         // the first result, after ten games: both prompts
-        using GameHost host = new GameHost().PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("GameCount", 10); });
+        using GameHost host = new GameHost().PlayNormal(p => { GameHost.SavedGame(new[] { 1 })(p); p.SaveData("GameCount", 10); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameResult>() && GameHost.Shown<UIGameEvaluate>() && GameHost.Shown<UIGameNoAdsPromotion>());
         host.Click("UIRoot/UIGameEvaluate/Static_Image_Bg/Star/Button_Ok");
@@ -322,13 +304,13 @@ public class AdsTests
         Assert.True(GameHost.Shown<UIGameShop>() && !GameHost.Shown<UIGameNoAdsPromotion>());
 
         // the same day, at level 20, past a score step: the rate prompt only
-        host.PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("GameScore", 50001); p.SaveData("PlayerScore", 90000); p.SaveData("FirstStar", 1); p.SaveData("PlayerLevel", 20); });
+        host.PlayNormal(p => { GameHost.SavedGame(new[] { 1 })(p); p.SaveData("GameScore", 50001); p.SaveData("PlayerScore", 90000); p.SaveData("FirstStar", 1); p.SaveData("PlayerLevel", 20); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameResult>() && GameHost.Shown<UIGameEvaluate>() && !GameHost.Shown<UIGameNoAdsPromotion>());
         Assert.Equal(50000, Int("FirstStar"));
 
         // a day later: the no-ads prompt again (level 20), no rate prompt below the next step
-        host.PlayNormal(p => { Saved(new[] { 1 })(p); p.SaveData("NoAdsTipsTime", DateTime.Now.AddDays(-1).ToString()); p.SaveData("GameCount", 0); });
+        host.PlayNormal(p => { GameHost.SavedGame(new[] { 1 })(p); p.SaveData("NoAdsTipsTime", DateTime.Now.AddDays(-1).ToString()); p.SaveData("GameCount", 0); });
         host.DropCard(4, 4);
         Assert.True(GameHost.Shown<UIGameResult>() && !GameHost.Shown<UIGameEvaluate>() && GameHost.Shown<UIGameNoAdsPromotion>());
     }
@@ -344,7 +326,7 @@ public class AdsTests
         Assert.Contains("[SDK] OnGoAppStore https://play.google.com/store/apps/details?id=com.torvedor.BlockPuzzle", host.Log);
         string shared = host.Log.Single(l => l.StartsWith("[SDK] OnNativeShare"));
         Assert.Contains(shared, GameStaticData.msgArr.Select(m => "[SDK] OnNativeShare \"" + string.Format(m, 345) + "\" with image"));
-        Assert.False(Active(Frame + "Button_Rank"));
+        Assert.False(GameHost.Active(Frame + "Button_Rank"));
     }
 
     [Fact]

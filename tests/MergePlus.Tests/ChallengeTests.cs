@@ -35,10 +35,8 @@ public class ChallengeTests
         p.SaveChallengeCardNumberInfo(cards.ToList());
     };
 
-    static bool Active(string path) => GameStart.Lookup(path) != null;
     static string Sprite(GameHost host, string path) => host.Find(path).GetComponent<Image>().sprite.name;
     static void Invoke(string pathInPage) => GameHost.Page<UIGameChallenge>().transform.Find(pathInPage).GetComponent<Button>().onClick.Invoke();
-    static int[] Board() => GameHost.Game.mergeItemCtrls.SelectMany(c => c.Select(m => m.Number)).ToArray();
 
     [Fact]
     public void PlayingATaskShowsItsTargetAndCountsMovesDown()
@@ -48,7 +46,7 @@ public class ChallengeTests
         Assert.Equal("Merge 2 tiles of 7 in 25 moves", host.Text(Page + "Task2/Text_Target"));
         Assert.Equal("Num_07", Sprite(host, Page + "Task2/Image_Num"));
         Assert.Equal("10", host.Text(Page + "Task2/Text_Reward"));
-        Assert.False(Active(Page + "Task2/Image_Done"));
+        Assert.False(GameHost.Active(Page + "Task2/Image_Done"));
 
         Assert.True(Player.Click(host.Find(Page + "Task2/Button_Play")));
         Assert.False(GameHost.Shown<UIGameChallenge>());
@@ -61,7 +59,7 @@ public class ChallengeTests
         Assert.Equal((GameType.Challenge, 3), (GameHost.Game.gameType, GameHost.Game.challengeIndex));
         Assert.Equal("25 moves", host.Text(Moves));
         Assert.Equal("0/2", host.Text(Progress));
-        Assert.Equal(25, Board().Length);
+        Assert.Equal(25, GameHost.Board().Length);
         Assert.Equal(5, GameHost.Game.cardCtrls.Count);
 
         host.DropCard(2, 2);
@@ -90,12 +88,12 @@ public class ChallengeTests
         Assert.True(Vector3.Distance(flying.position, target) < start * 0.9f);
         host.Run(3f);
         Assert.Equal("1/2", host.Text(Progress));
-        Assert.DoesNotContain(7, Board());
+        Assert.DoesNotContain(7, GameHost.Board());
         Assert.Equal("24 moves", host.Text(Moves));
 
         host.DropCard(4, 0);
         Assert.True(GameHost.Shown<UIGameChallengeResult>());
-        Assert.True(Active("UIRoot/UIGameChallengeResult/Win") && !Active("UIRoot/UIGameChallengeResult/Lose"));
+        Assert.True(GameHost.Active("UIRoot/UIGameChallengeResult/Win") && !GameHost.Active("UIRoot/UIGameChallengeResult/Lose"));
         Assert.Equal("10", host.Text("UIRoot/UIGameChallengeResult/Win/Reward/Text_GemNum"));
         Assert.Equal(1, GameHost.Prefs.GetTaskData("3"));
         host.Click("UIRoot/UIGameChallengeResult/Win/Button_Get");
@@ -104,8 +102,8 @@ public class ChallengeTests
         Assert.Equal(60, GameData.GameToken);
         Assert.Equal(60, GameHost.Prefs.GetIntData("PlayerToken"));
         Assert.True(GameHost.Shown<UIGameStart>() && GameHost.Shown<UIGameChallenge>());
-        Assert.True(Active(Page + "Task2/Image_Done"));
-        Assert.False(Active(Page + "Task2/Button_Play"));
+        Assert.True(GameHost.Active(Page + "Task2/Image_Done"));
+        Assert.False(GameHost.Active(Page + "Task2/Button_Play"));
         Assert.Equal("1/21", host.Text(Page + "Week/Text_Count"));
         Assert.Equal(1, GameHost.Prefs.GetIntData("ChallengeSuccessCount"));
     }
@@ -143,7 +141,7 @@ public class ChallengeTests
         host.DropCard(2, 0);
         host.Click("UIRoot/UIGameChallengeResurrection/Static_Image_Bg/Button_Close");
         Assert.True(GameHost.Shown<UIGameChallengeResult>());
-        Assert.True(Active("UIRoot/UIGameChallengeResult/Lose") && !Active("UIRoot/UIGameChallengeResult/Win"));
+        Assert.True(GameHost.Active("UIRoot/UIGameChallengeResult/Lose") && !GameHost.Active("UIRoot/UIGameChallengeResult/Win"));
         host.Click("UIRoot/UIGameChallengeResult/Lose/" + button);
         host.Run(2f);
         Assert.False(GameHost.Shown<UIGameChallengeResult>());
@@ -168,7 +166,7 @@ public class ChallengeTests
         using GameHost host = new GameHost().LaunchPlayed(SavedRun(10, 1, 1, 1));
         host.Run(2f);
         host.DropCard(2, 2);
-        int[] board = Board();
+        int[] board = GameHost.Board();
         int[] cards = GameHost.Game.cardCtrls.Select(c => c.Number).ToArray();
         (string moves, string progress) = (host.Text(Moves), host.Text(Progress));
 
@@ -176,7 +174,7 @@ public class ChallengeTests
         host.Run(2f);
         Assert.True(GameHost.Shown<UIGameRun>());
         Assert.Equal((GameType.Challenge, 3), (GameHost.Game.gameType, GameHost.Game.challengeIndex));
-        Assert.Equal(board, Board());
+        Assert.Equal(board, GameHost.Board());
         Assert.Equal(cards, GameHost.Game.cardCtrls.Select(c => c.Number));
         Assert.Equal((moves, progress), (host.Text(Moves), host.Text(Progress)));
     }
@@ -185,9 +183,9 @@ public class ChallengeTests
     public void WeeklyRewardIsTakenOnceOnlyAtItsCountAndTheMarkGoes()
     {
         using GameHost host = new GameHost().LaunchPlayed(p => p.SaveData("ChallengeSuccessCount", 6));
-        Assert.True(Active("UIRoot/UIGameStart/Anchors_Down/Button_Challenge/Button_Image/Image_Reward"));
+        Assert.True(GameHost.Active("UIRoot/UIGameStart/Anchors_Down/Button_Challenge/Button_Image/Image_Reward"));
         Assert.Equal("6/21", host.Text(Page + "Week/Text_Count"));
-        Assert.False(Active(Page + "Week/Reward2/Button_Get"));
+        Assert.False(GameHost.Active(Page + "Week/Reward2/Button_Get"));
         Invoke("Week/Reward2/Button_Get");
         Assert.Equal(0, GameHost.Prefs.GetIntData("ChallengeReceiveReward2"));
 
@@ -195,24 +193,24 @@ public class ChallengeTests
         host.Run(1f);
         Assert.Equal(26, GameData.GameToken);
         Assert.Equal(1, GameHost.Prefs.GetIntData("ChallengeReceiveReward1"));
-        Assert.True(Active(Page + "Week/Reward1/Image_Geted"));
-        Assert.False(Active(Page + "Week/Reward1/Button_Get"));
+        Assert.True(GameHost.Active(Page + "Week/Reward1/Image_Geted"));
+        Assert.False(GameHost.Active(Page + "Week/Reward1/Button_Get"));
         Invoke("Week/Reward1/Button_Get");
         host.Run(2f);
         Assert.Equal(26, GameHost.Prefs.GetIntData("PlayerToken"));
 
         host.Click(Page + "Button_Close");
         Assert.True(GameHost.Shown<UIGameStart>());
-        Assert.False(Active("UIRoot/UIGameStart/Anchors_Down/Button_Challenge/Button_Image/Image_Reward"));
+        Assert.False(GameHost.Active("UIRoot/UIGameStart/Anchors_Down/Button_Challenge/Button_Image/Image_Reward"));
     }
 
     [Fact]
     public void ADoneTaskCannotBePlayedAgain()
     {
         using GameHost host = new GameHost().LaunchPlayed(p => { Tasks(p); p.SaveTasksData("3", 1); });
-        Assert.True(Active(Page + "Task2/Image_Done"));
-        Assert.False(Active(Page + "Task2/Button_Play"));
-        Assert.True(Active(Page + "Task1/Button_Play"));
+        Assert.True(GameHost.Active(Page + "Task2/Image_Done"));
+        Assert.False(GameHost.Active(Page + "Task2/Button_Play"));
+        Assert.True(GameHost.Active(Page + "Task1/Button_Play"));
         Invoke("Task2/Button_Play");
         host.Run(1f);
         Assert.Equal(GameStateEnum.Start, GameStateManager.Instance.gameState);
@@ -235,7 +233,7 @@ public class ChallengeTests
         Assert.Equal(new[] { 1, 2, 3 }, GameData.ChallengeTask.Select(t => GameStaticDataManager.GetChallengeDataBaseIndex(t).Difficult));
         Assert.All(GameData.ChallengeTask, t => Assert.Equal(0, GameHost.Prefs.GetTaskData(t.ToString())));
         Assert.True(GameHost.Shown<UIGameChallenge>());
-        Assert.All(new[] { 1, 2, 3 }, i => Assert.True(Active(Page + "Task" + i + "/Button_Play")));
+        Assert.All(new[] { 1, 2, 3 }, i => Assert.True(GameHost.Active(Page + "Task" + i + "/Button_Play")));
         Assert.Equal("10/21", host.Text(Page + "Week/Text_Count"));
         Assert.Equal(1, GameHost.Prefs.GetIntData("ChallengeReceiveReward1"));
 
@@ -246,6 +244,6 @@ public class ChallengeTests
         Assert.Equal(0, GameData.ChallengeSuccessCount);
         Assert.Equal("0/21", host.Text(Page + "Week/Text_Count"));
         Assert.All(new[] { 1, 2, 3 }, i => Assert.Equal(0, GameHost.Prefs.GetIntData("ChallengeReceiveReward" + i)));
-        Assert.False(Active(Page + "Week/Reward1/Image_Geted"));
+        Assert.False(GameHost.Active(Page + "Week/Reward1/Image_Geted"));
     }
 }

@@ -29,8 +29,6 @@ public class EndgameTests
         };
     }
 
-    static int[] Board() => GameHost.Game.mergeItemCtrls.SelectMany(col => col.Select(m => m.Number)).ToArray();
-    static bool Active(string path) => GameStart.Lookup(path) != null;
 
     /// <summary>Frames until the condition holds (a chain may go on through random refills), at most a minute of play.</summary>
     static void Settle(Func<bool> done)
@@ -52,8 +50,8 @@ public class EndgameTests
         host.PlayNormal(Saved(new[] { 1 }));
         host.DropCard(0, 0);
         Assert.True(GameHost.Shown<UIGameResurrection>());
-        Assert.True(Active(Revive + "Button_WatchAds"));
-        Assert.False(Active(Revive + "Button_SecondBuyRes"));
+        Assert.True(GameHost.Active(Revive + "Button_WatchAds"));
+        Assert.False(GameHost.Active(Revive + "Button_SecondBuyRes"));
         host.Click(Revive + "Button_FirstBuyRes");
         Assert.False(GameHost.Shown<UIGameResurrection>());
         Assert.Equal(45, GameData.GameToken);
@@ -63,7 +61,7 @@ public class EndgameTests
 
         DropAll(host, 2);
         Assert.True(GameHost.Shown<UIGameResurrection>());
-        Assert.False(Active(Revive + "Button_FirstBuyRes"));
+        Assert.False(GameHost.Active(Revive + "Button_FirstBuyRes"));
         host.Click(Revive + "Button_SecondBuyRes");
         Assert.Equal(20, GameHost.Prefs.GetIntData("PlayerToken"));
         Assert.Equal(0, GameHost.Prefs.GetIntData("PlayerRevive"));
@@ -80,7 +78,7 @@ public class EndgameTests
         host.PlayNormal(Saved(new[] { 1 }));
         host.DropCard(0, 0, 1f);
         Assert.True(GameHost.Shown<UIGameResurrection>());
-        Assert.False(Active(Revive + "Button_Close"));
+        Assert.False(GameHost.Active(Revive + "Button_Close"));
         host.Run(2f);
         host.Click(Revive + "Button_Close");
         Assert.True(GameHost.Shown<UIGameNewRecord>());
@@ -111,7 +109,7 @@ public class EndgameTests
         Assert.Equal(0, GameHost.Game.curScore);
         Assert.Equal(games + 1, GameData.GameCount);
         Assert.Equal(5, GameHost.Game.cardCtrls.Count);
-        Assert.Equal(25, Board().Length);
+        Assert.Equal(25, GameHost.Board().Length);
     }
 
     [Fact]
@@ -119,7 +117,7 @@ public class EndgameTests
     {
         using GameHost host = new GameHost();
         host.PlayNormal(Saved(new[] { 1, 1, 1 }));
-        int[] board = Board();
+        int[] board = GameHost.Board();
         int games = GameData.GameCount;
         host.Click(Run + "Anchors_Up/Button_Pause");
         Assert.Contains(host.Log, l => l.Contains("OnShowAdInterstitial Pause"));
@@ -128,7 +126,7 @@ public class EndgameTests
         Assert.Equal("BEST:100", host.Text("UIRoot/UIGamePause/MaxScore_Text"));
         host.Click("UIRoot/UIGamePause/Button_Continue");
         Assert.False(GameHost.Shown<UIGamePause>());
-        Assert.Equal(board, Board());
+        Assert.Equal(board, GameHost.Board());
         Assert.Equal(3, GameHost.Game.cardCtrls.Count);
 
         host.Click(Run + "Anchors_Up/Button_Pause");
@@ -162,16 +160,16 @@ public class EndgameTests
     public void TutorialTeachesThreeDragsThenGuidesTheFirstGame()
     {
         using GameHost host = new GameHost().Launch();
-        Assert.True(Active(Teach + "Anchors_Center/Image_Arrow01") && Active(Teach + "Static_Text_01"));
+        Assert.True(GameHost.Active(Teach + "Anchors_Center/Image_Arrow01") && GameHost.Active(Teach + "Static_Text_01"));
         TeachDrop(host, 1);
-        Assert.True(Active(Teach + "Static_Text_01"));
+        Assert.True(GameHost.Active(Teach + "Static_Text_01"));
         TeachDrop(host, 1);
-        Assert.True(Active(Teach + "Anchors_Center/Image_Arrow02") && Active(Teach + "Static_Text_02"));
-        Assert.False(Active(Teach + "Static_Text_01"));
-        Assert.False(Active(Teach + "Button_Continue"));
+        Assert.True(GameHost.Active(Teach + "Anchors_Center/Image_Arrow02") && GameHost.Active(Teach + "Static_Text_02"));
+        Assert.False(GameHost.Active(Teach + "Static_Text_01"));
+        Assert.False(GameHost.Active(Teach + "Button_Continue"));
         TeachDrop(host, 2);
-        Assert.True(Active(Teach + "Static_Text_03"));
-        Assert.False(Active(Teach + "Static_Text_02"));
+        Assert.True(GameHost.Active(Teach + "Static_Text_03"));
+        Assert.False(GameHost.Active(Teach + "Static_Text_02"));
         Assert.Equal(7, host.Find(Teach + "Anchors_Center/MergeFrame").GetComponentInChildren<MergeRaycast>().mergeItem.Number);
         host.Click(Teach + "Button_Continue");
         host.Run(2f);
@@ -180,11 +178,11 @@ public class EndgameTests
         Assert.True(GameHost.Shown<UIGameRun>());
         Assert.True(game.isCourse);
         Assert.True(GameHost.Shown<UIGameCourse>());
-        Assert.True(Active("UIRoot/UIGameCourse/Image_Finger01"));
+        Assert.True(GameHost.Active("UIRoot/UIGameCourse/Image_Finger01"));
         host.DropCard(1, 2);
         Assert.Equal(2, game.mergeItemCtrls[1][2].Number);
         Assert.Equal(2, game.CourseStep);
-        Assert.True(Active("UIRoot/UIGameCourse/Image_Finger02"));
+        Assert.True(GameHost.Active("UIRoot/UIGameCourse/Image_Finger02"));
         Assert.Equal(0, GameHost.Prefs.GetIntData("GameCourse"));
         host.DropCard(2, 2, 0f);
         Settle(() => game.isDrag);
@@ -203,7 +201,7 @@ public class EndgameTests
         host.Click("UIRoot/UIGameStart/Anchors_Up/Button_Animation/ButtonFrame/Button_Settings");
         host.Click("UIRoot/UIGameSetting/Button_BeginnerGuide");
         Assert.True(GameHost.Shown<UIGameTeach>());
-        Assert.True(Active(Teach + "Static_Text_01"));
+        Assert.True(GameHost.Active(Teach + "Static_Text_01"));
     }
 
     [Fact]
@@ -213,13 +211,13 @@ public class EndgameTests
         host.Click(Teach + "Anchors_UpRight/Button_Skip");
         host.Run(2f);
         GameManager game = GameHost.Game;
-        int[] board = Board();
+        int[] board = GameHost.Board();
         CardCtrl front = game.cardCtrls[0];
         foreach ((int c, int l) in new[] { (2, 2), (0, 0) })
         {
             Assert.False(game.DetectionCourse(game.mergeItemCtrls[c][l].gameobject.GetComponent<MergeRaycast>()));
             host.DropCard(c, l);
-            Assert.Equal(board, Board());
+            Assert.Equal(board, GameHost.Board());
             Assert.Same(front, game.cardCtrls[0]);
             Assert.Equal(5, game.cardCtrls.Count);
             Assert.Equal((Vector3)UIGameRun.DragCardPosition[0], front.transform.localPosition);
@@ -302,7 +300,7 @@ public class EndgameTests
             else
             {
                 Assert.Equal(0, GameHost.Prefs.GetIntData("DebrisCount"));
-                Assert.False(Active(Run + "Anchors_UpLeft/Button_Double"));
+                Assert.False(GameHost.Active(Run + "Anchors_UpLeft/Button_Double"));
             }
         }
     }

@@ -51,6 +51,29 @@ public sealed class GameHost : IDisposable
     public static T Page<T>() where T : BaseUIPage => UIManager.Instance.GetPage<T>();
     public static bool Shown<T>() where T : BaseUIPage => Page<T>() != null && Page<T>().isShow;
 
+    public static bool Active(string path) => GameStart.Lookup(path) != null;
+
+    /// <summary>The board's numbers, column by column.</summary>
+    public static int[] Board() => Game.mergeItemCtrls.SelectMany(c => c.Select(m => m.Number)).ToArray();
+
+    /// <summary>A board whose tile (c,l) holds 10+5c+l (no two equal) unless set.</summary>
+    public static List<List<int>> DistinctBoard(params (int c, int l, int n)[] set)
+    {
+        List<List<int>> board = Enumerable.Range(0, 5).Select(c => Enumerable.Range(0, 5).Select(l => 10 + 5 * c + l).ToList()).ToList();
+        foreach (var t in set) board[t.c][t.l] = t.n;
+        return board;
+    }
+
+    /// <summary>A saved normal game to resume: DistinctBoard(set) and the given cards.</summary>
+    public static Action<GamePlayerPrefsManager> SavedGame(int[] cards, params (int c, int l, int n)[] set) => p =>
+    {
+        p.SaveData("HaveGame", 1);
+        p.SaveData("GameMaxNumber", 5);
+        p.SaveData("GameScore", 0);
+        p.SaveMergeNumberInfo(DistinctBoard(set));
+        p.SaveCardNumberInfo(cards.ToList());
+    };
+
     public void Run(float seconds) => Player.Run(seconds);
 
     /// <summary>Frames, with the clock running, until the condition holds (for answers over HTTP).</summary>

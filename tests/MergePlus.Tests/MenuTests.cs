@@ -14,7 +14,6 @@ public class MenuTests
     const string Daily = "UIRoot/UIGameDailyReward/";
 
     static string DaysAgo(int days) => DateTime.Now.Date.AddDays(-days).ToString();
-    static bool Active(string path) => GameStart.Lookup(path) != null;
     static int Token => GameHost.Prefs.GetIntData("PlayerToken");
 
     /// <summary>The start page alone (the daily reward and challenge pages that open with it closed).</summary>
@@ -25,7 +24,7 @@ public class MenuTests
     }
 
     /// <summary>A host whose mail server does not write into Log (it writes from its own thread while tests read Log).</summary>
-    static int DaysMarked() => Enumerable.Range(0, 7).Count(i => Active(Daily + "Content/Child" + i + "/Static_Image"));
+    static int DaysMarked() => Enumerable.Range(0, 7).Count(i => GameHost.Active(Daily + "Content/Child" + i + "/Static_Image"));
 
     [Fact]
     public void DailyRewardOpensOnANewDayAndGetAddsTheDaysGemsOnce()
@@ -42,7 +41,7 @@ public class MenuTests
         Assert.Equal(25, GameData.GameToken);
         Assert.Equal(25, Token);
         Assert.Equal(1, DaysMarked());
-        Assert.True(Active(Daily + "Image_Geted"));
+        Assert.True(GameHost.Active(Daily + "Image_Geted"));
     }
 
     [Theory]
@@ -93,8 +92,8 @@ public class MenuTests
         host.Click(S + "Button_SoundOpen");
         host.Click(S + "Button_MusicOpen");
         host.Click(S + "Button_ShockClose");
-        Assert.True(Active(S + "Button_SoundClose") && Active(S + "Button_MusicClose") && Active(S + "Button_ShockOpen"));
-        Assert.False(Active(S + "Button_SoundOpen") || Active(S + "Button_MusicOpen") || Active(S + "Button_ShockClose"));
+        Assert.True(GameHost.Active(S + "Button_SoundClose") && GameHost.Active(S + "Button_MusicClose") && GameHost.Active(S + "Button_ShockOpen"));
+        Assert.False(GameHost.Active(S + "Button_SoundOpen") || GameHost.Active(S + "Button_MusicOpen") || GameHost.Active(S + "Button_ShockClose"));
         Assert.True(sound.BgAS.mute && sound.EffAS.mute);
         host.Click(S + "Button_Black");
         Assert.True(GameHost.Shown<UIGameStart>());
@@ -108,7 +107,7 @@ public class MenuTests
         Assert.True(sound.BgAS.mute && sound.EffAS.mute);
         Home();
         host.Click(Settings);
-        Assert.True(Active(S + "Button_SoundClose") && Active(S + "Button_MusicClose") && Active(S + "Button_ShockOpen"));
+        Assert.True(GameHost.Active(S + "Button_SoundClose") && GameHost.Active(S + "Button_MusicClose") && GameHost.Active(S + "Button_ShockOpen"));
         host.Log.Clear();
         host.Click(S + "Button_SoundClose");
         Assert.Equal(new[] { "[Audio] GameBGM" }, host.Log);
@@ -126,7 +125,7 @@ public class MenuTests
         Home();
         host.Click("UIRoot/UIGameStart/Anchors_Down/Button_Skin");
         Assert.Equal(GameStaticDataManager.skinDataDic.Values.Select(s => s.SkinName), Enumerable.Range(0, 3).Select(i => host.Text(Skin + "[" + i + "]/Static_Text_Name")));
-        Assert.True(Active(Skin + "[0]/Unlock/Image_InUse"));
+        Assert.True(GameHost.Active(Skin + "[0]/Unlock/Image_InUse"));
         Assert.Equal("LEVEL 3", host.Text(Skin + "[1]/Lock/LevelUnlock/Static_Text_Name"));
         Assert.Equal("100", host.Text(Skin + "[2]/Lock/GemsUnlock/Text_Gems"));
         host.Click(Skin + "[2]/Lock/GemsUnlock/Button_Get");
@@ -138,8 +137,8 @@ public class MenuTests
         Home();
         host.Click("UIRoot/UIGameStart/Anchors_Down/Button_Skin");
         host.Click(Skin + "[1]/Unlock/Button_Use");
-        Assert.True(Active(Skin + "[1]/Unlock/Image_InUse"));
-        Assert.True(Active(Skin + "[0]/Unlock/Button_Use"));
+        Assert.True(GameHost.Active(Skin + "[1]/Unlock/Image_InUse"));
+        Assert.True(GameHost.Active(Skin + "[0]/Unlock/Button_Use"));
         host.Click("UIRoot/UIGameSkin/Button_Close");
         host.Click("UIRoot/UIGameStart/Anchors_Down/Button_Start");
         host.Run(2f);
@@ -177,21 +176,21 @@ public class MenuTests
         host.Launch("http://127.0.0.1:9/web");
         Home();
         host.Click(Settings);
-        Assert.False(Active(S + "Button_Email/Image_Prompt"));
+        Assert.False(GameHost.Active(S + "Button_Email/Image_Prompt"));
         host.Click(S + "Button_Email");
-        Assert.True(Active(E + "Static_Image_Bg/Text_NoEmail"));
-        Assert.False(Active(E + "Button_Get"));
+        Assert.True(GameHost.Active(E + "Static_Image_Bg/Text_NoEmail"));
+        Assert.False(GameHost.Active(E + "Button_Get"));
 
         host.Launch();
         Assert.True(host.RunUntil(() => GameHost.Game.mailList.Count == 2));
         Home();
         host.Click(Settings);
-        Assert.True(Active(S + "Button_Email/Image_Prompt"));
+        Assert.True(GameHost.Active(S + "Button_Email/Image_Prompt"));
         host.Click(S + "Button_Email");
         const string Grid = E + "Static_Image_Bg/Scroll View/Grid/Email(Clone)";
         Assert.Equal(new[] { "x20", "x5" }, new[] { host.Text(Grid + "[0]/Item/Text_Num"), host.Text(Grid + "[1]/Item/Text_Num") });
         Assert.Equal("Sorry", host.Text(Grid + "[1]/Text_Email"));
-        Assert.False(Active(E + "Static_Image_Bg/Text_NoEmail"));
+        Assert.False(GameHost.Active(E + "Static_Image_Bg/Text_NoEmail"));
         Assert.True(Player.Click(host.Find(E + "Button_Get")));
         Assert.True(host.RunUntil(() => GameHost.Game.mailList.Count == 0));
         host.Run(2f);
@@ -199,10 +198,10 @@ public class MenuTests
         Assert.Equal(45, GameData.GameToken);
         Assert.Equal(45, Token);
         Assert.False(GameHost.Shown<UIGameEmail>());
-        Assert.False(Active(S + "Button_Email/Image_Prompt"));
+        Assert.False(GameHost.Active(S + "Button_Email/Image_Prompt"));
         host.Click(S + "Button_Email");
-        Assert.True(Active(E + "Static_Image_Bg/Text_NoEmail"));
-        Assert.False(Active(Grid + "[0]"));
+        Assert.True(GameHost.Active(E + "Static_Image_Bg/Text_NoEmail"));
+        Assert.False(GameHost.Active(Grid + "[0]"));
     }
 
     [Fact]
@@ -250,10 +249,10 @@ public class MenuTests
             int prize = (int)Math.Round(z / 60f) % 6;
             Assert.Equal(before - cost + prize, GameData.GameToken);
             Assert.Equal(GameData.GameToken, Token);
-            Assert.False(Active(L + "Button_Anchors/" + button));
+            Assert.False(GameHost.Active(L + "Button_Anchors/" + button));
         }
         Assert.Contains("[SDK] OnShowAdRewarded Lottery", host.Log);
-        Assert.True(Active(L + "Button_Anchors/Static_Text"));
+        Assert.True(GameHost.Active(L + "Button_Anchors/Static_Text"));
         host.Click(L + "Button_Close");
         Assert.False(GameHost.Shown<UIGameLottery>());
     }
@@ -280,7 +279,7 @@ public class MenuTests
         Assert.False(GameHost.Shown<UIGameStart>());
         host.Click(P + "Button_GiveMoney");
         Assert.Contains("[SDK] OnShowAdRewarded TokenReward", host.Log);
-        Assert.False(Active(P + "Button_GiveMoney"));
+        Assert.False(GameHost.Active(P + "Button_GiveMoney"));
         Assert.StartsWith("07:59:5", host.Text(P + "Image_Received/Text_Time"));
         host.Click(P + "Button_Black");
         Assert.True(GameHost.Shown<UIGameStart>());
@@ -292,10 +291,10 @@ public class MenuTests
         UIManager.Instance.ClosePage<UIGamePlayer>();
         GameHost.Prefs.SaveData("TokenReward", DateTime.Now.AddHours(-8).AddSeconds(2).ToString());
         UIManager.Instance.ShowPage<UIGamePlayer>();
-        Assert.True(Active(P + "Image_Received"));
+        Assert.True(GameHost.Active(P + "Image_Received"));
         host.Run(3f);
-        Assert.False(Active(P + "Image_Received"));
-        Assert.True(Active(P + "Button_GiveMoney"));
+        Assert.False(GameHost.Active(P + "Image_Received"));
+        Assert.True(GameHost.Active(P + "Button_GiveMoney"));
 
         host.Click(P + "Button_StartGame");
         host.Run(2f);

@@ -9,22 +9,7 @@ public class PlayTests
 {
     const string Run = "UIRoot/UIGameRun/";
 
-    /// <summary>A saved game to resume: tile (c,l) holds 10+5c+l (no two equal) unless set, and the given cards.</summary>
-    static Action<GamePlayerPrefsManager> Saved(int[] cards, params (int c, int l, int n)[] set)
-    {
-        return p =>
-        {
-            List<List<int>> board = Enumerable.Range(0, 5).Select(c => Enumerable.Range(0, 5).Select(l => 10 + 5 * c + l).ToList()).ToList();
-            foreach (var t in set) board[t.c][t.l] = t.n;
-            p.SaveData("HaveGame", 1);
-            p.SaveData("GameMaxNumber", 5);
-            p.SaveMergeNumberInfo(board);
-            p.SaveCardNumberInfo(cards.ToList());
-        };
-    }
-
     static MergeItemCtrl Tile(int c, int l) => GameHost.Game.mergeItemCtrls[c][l];
-    static int[] Board() => GameHost.Game.mergeItemCtrls.SelectMany(col => col.Select(m => m.Number)).ToArray();
     static int[] Cards() => GameHost.Game.cardCtrls.Select(c => c.Number).ToArray();
     static bool OnBoard(MergeItemCtrl m) => GameHost.Game.mergeItemCtrls.Any(col => col.Contains(m));
 
@@ -32,10 +17,10 @@ public class PlayTests
     public void PlayDropsCardsMergesChainsRefillsAndVanishes()
     {
         using GameHost host = new GameHost();
-        host.PlayNormal(p => { Saved(new[] { 1, -1, 2, -2, 1 }, (0, 0, 4), (1, 0, 5), (2, 0, 5), (1, 1, 6), (2, 1, 6), (4, 0, 1))(p); p.SaveData("PlayerLevel", 20); });
+        host.PlayNormal(p => { GameHost.SavedGame(new[] { 1, -1, 2, -2, 1 }, (0, 0, 4), (1, 0, 5), (2, 0, 5), (1, 1, 6), (2, 1, 6), (4, 0, 1))(p); p.SaveData("PlayerLevel", 20); });
         GameManager game = GameHost.Game;
         game.diamondNeedStep = 2;
-        Assert.Equal(25, Board().Length);
+        Assert.Equal(25, GameHost.Board().Length);
         Assert.Equal("+1", host.Text(Run + "Anchors_Center/CardFrame/Card(Clone)[4]/Text_Num"));
 
         // 4+1 = 5 merges with the two 5s into 6, which chains with the two 6s that fall in beside it: 7
@@ -80,7 +65,7 @@ public class PlayTests
     public void LevelUpShowsTheNewLevelAndCloseGivesItsGem()
     {
         using GameHost host = new GameHost();
-        host.PlayNormal(Saved(new[] { 1, 1, 1, 1, 1 }, (0, 0, 1), (1, 0, 2), (2, 0, 2)));
+        host.PlayNormal(GameHost.SavedGame(new[] { 1, 1, 1, 1, 1 }, (0, 0, 1), (1, 0, 2), (2, 0, 2)));
         host.DropCard(0, 0);
         Assert.Equal(3, Tile(0, 0).Number);
         Assert.Equal(2, GameData.Level);
@@ -103,7 +88,7 @@ public class PlayTests
     public void HammerAndRainbowPayTheirGemsOrOpenTheShopWhenShort()
     {
         using GameHost host = new GameHost();
-        host.PlayNormal(p => { Saved(new[] { 1, 1, 1, 1, 1 }, (0, 0, 1), (4, 0, 1))(p); p.SaveData("PlayerToken", 35); });
+        host.PlayNormal(p => { GameHost.SavedGame(new[] { 1, 1, 1, 1, 1 }, (0, 0, 1), (4, 0, 1))(p); p.SaveData("PlayerToken", 35); });
         GameManager game = GameHost.Game;
 
         MergeItemCtrl hit = Tile(3, 0);
@@ -147,13 +132,13 @@ public class PlayTests
         using GameHost host = new GameHost();
         host.PlayNormal(p =>
         {
-            Saved(new[] { 1, -2, 2, -1, 1 }, (0, 0, 1), (1, 0, 2), (2, 0, 2))(p);
+            GameHost.SavedGame(new[] { 1, -2, 2, -1, 1 }, (0, 0, 1), (1, 0, 2), (2, 0, 2))(p);
             p.SaveData("GameScore", 40);
             p.SaveData("PlayerLevel", 20);
             p.SaveDiamondInfo(new List<DiamondMergeData> { new DiamondMergeData { ColumnIndex = 1, LineIndex = 3 } });
         });
         // the save comes back as saved
-        Assert.Equal(new[] { 1, 11, 12, 13, 14, 2, 16, 17, 18, 19, 2, 21, 22, 23, 24 }, Board().Take(15));
+        Assert.Equal(new[] { 1, 11, 12, 13, 14, 2, 16, 17, 18, 19, 2, 21, 22, 23, 24 }, GameHost.Board().Take(15));
         Assert.Equal(new[] { 1, -2, 2, -1, 1 }, Cards());
         Assert.Equal(40, GameHost.Game.curScore);
         Assert.Equal("40", host.Text(Run + "Anchors_Up/Text_Score"));
@@ -162,13 +147,13 @@ public class PlayTests
 
         // a merge under the diamond tile moves it down one place; then quit and start again
         host.DropCard(0, 0);
-        int[] board = Board(), cards = Cards();
+        int[] board = GameHost.Board(), cards = Cards();
         int score = GameHost.Game.curScore, gems = GameData.GameToken;
         Assert.True(Tile(1, 2).isDiamond);
         Assert.True(score > 40);
         host.PlayNormal();
         Assert.True(GameHost.Shown<UIGameRun>());
-        Assert.Equal(board, Board());
+        Assert.Equal(board, GameHost.Board());
         Assert.Equal(cards, Cards());
         Assert.Equal(score, GameHost.Game.curScore);
         Assert.Equal(score.ToString(), host.Text(Run + "Anchors_Up/Text_Score"));
@@ -182,7 +167,7 @@ public class PlayTests
     {
         using GameHost host = new GameHost();
         // a snake of four 8s in the top right corner (only (4,3) touches (4,4)), and a pair of 7s on the left edge
-        host.PlayNormal(Saved(new[] { 1, 1, 1, 1, 1 }, (4, 4, 8), (4, 3, 8), (3, 3, 8), (3, 2, 8), (0, 1, 7), (0, 2, 7)));
+        host.PlayNormal(GameHost.SavedGame(new[] { 1, 1, 1, 1, 1 }, (4, 4, 8), (4, 3, 8), (3, 3, 8), (3, 2, 8), (0, 1, 7), (0, 2, 7)));
         MergeItemCtrl[] pair = { Tile(0, 1), Tile(0, 2) };
         Assert.All(pair, m => Assert.True(OnBoard(m) && m.Number == 7));
         Assert.False(GameHost.Page<UIGameRun>().GetMergeItemsBaseTarget(0, 1, false));
