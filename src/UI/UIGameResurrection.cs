@@ -105,7 +105,7 @@ public class UIGameResurrection : BaseUIPage
             {
                 return;
             }
-            PlatformUtil.Instance().OnBuyGoogs("mp_removeads", double.Parse("3.99"), 0);
+            PlatformUtil.Instance().OnBuyGoogs("mp_removeads", double.Parse("3.99", System.Globalization.CultureInfo.InvariantCulture), 0);
         });
     }
     protected override void Start()

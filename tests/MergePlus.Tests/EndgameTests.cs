@@ -124,6 +124,8 @@ public class EndgameTests
         Assert.True(GameHost.Shown<UIGamePause>());
         Assert.Equal("500", host.Text("UIRoot/UIGamePause/Score_Text"));
         Assert.Equal("BEST:100", host.Text("UIRoot/UIGamePause/MaxScore_Text"));
+        host.Click("UIRoot/UIGamePause/Button_NoAds");
+        Assert.Contains("[SDK] OnBuyGoogs mp_removeads 3.99 0 -> unpaid", host.Log);
         host.Click("UIRoot/UIGamePause/Button_Continue");
         Assert.False(GameHost.Shown<UIGamePause>());
         Assert.Equal(board, GameHost.Board());

@@ -23,6 +23,8 @@ public sealed class GameHost : IDisposable
 
     public GameHost(params Mail[] mail)
     {
+        // a phone set to a language that writes 3,99: what the game sends and saves must not change with it
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
         Mail = new MailServer(mail, 0) { Log = MailLog.Enqueue };
         Mail.Start();
     }

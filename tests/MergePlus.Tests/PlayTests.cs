@@ -163,6 +163,21 @@ public class PlayTests
     }
 
     [Fact]
+    public void SavedBoardListsSkipAnEmptyColumnAndAnEmptyBoardLeavesNoList()
+    {
+        using GameHost host = new GameHost().Launch();
+        GamePlayerPrefsManager p = GameHost.Prefs;
+        foreach ((Action<List<List<int>>> save, Func<List<List<int>>> get, string key) in new (Action<List<List<int>>>, Func<List<List<int>>>, string)[]
+            { (p.SaveMergeNumberInfo, p.GetMergeNumberInfo, "MergeNumberList"), (p.SaveChallengeMergeNumberInfo, p.GetChallengeMergeNumberInfo, "ChallengeMergeNumberList") })
+        {
+            save(new List<List<int>> { new List<int>(), new List<int> { 3, 4 } });
+            Assert.Equal(new[] { 3, 4 }, get().Single());
+            save(new List<List<int>>());
+            Assert.DoesNotContain("\"" + key + "\"", PlayerPrefs.GetString("SaveData"));
+        }
+    }
+
+    [Fact]
     public void MergeTakesThreeOrMoreTouchingEqualTilesAlongChainsToTheBoardEdges()
     {
         using GameHost host = new GameHost();

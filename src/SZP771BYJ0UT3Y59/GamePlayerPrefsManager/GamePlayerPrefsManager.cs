@@ -298,6 +298,7 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		if (_numberList.Count == 0)
 		{
 			DelectData("MergeNumberList");
+			return;
 		}
 		jsonData["MergeNumberList"] = new JsonData();
 		for (int i = 0; i < _numberList.Count; i++)
@@ -309,7 +310,7 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 			jsonData["MergeNumberList"].Add(new JsonData());
 			for (int j = 0; j < _numberList[i].Count; j++)
 			{
-				jsonData["MergeNumberList"][i].Add(_numberList[i][j]);
+				jsonData["MergeNumberList"][jsonData["MergeNumberList"].Count - 1].Add(_numberList[i][j]);
 			}
 		}
 		SaveData();
@@ -320,6 +321,7 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		if (_numberList.Count == 0)
 		{
 			DelectData("ChallengeMergeNumberList");
+			return;
 		}
 		jsonData["ChallengeMergeNumberList"] = new JsonData();
 		for (int i = 0; i < _numberList.Count; i++)
@@ -331,7 +333,7 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 			jsonData["ChallengeMergeNumberList"].Add(new JsonData());
 			for (int j = 0; j < _numberList[i].Count; j++)
 			{
-				jsonData["ChallengeMergeNumberList"][i].Add(_numberList[i][j]);
+				jsonData["ChallengeMergeNumberList"][jsonData["ChallengeMergeNumberList"].Count - 1].Add(_numberList[i][j]);
 			}
 		}
 		SaveData();

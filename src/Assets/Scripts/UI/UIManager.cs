@@ -136,7 +136,7 @@ public class UIManager
 
     private void Update()
     {
-        foreach (BaseUIPage page in pageStack.ToArray())
+        foreach (BaseUIPage page in new List<BaseUIPage>(pages.Values))
         {
             if (page.isShow)
             {

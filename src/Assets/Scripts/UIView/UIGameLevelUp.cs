@@ -56,7 +56,7 @@ public class UIGameLevelUp : BaseUIPage
             {
                 return;
             }
-            PlatformUtil.Instance().OnBuyGoogs("mp_removeads", double.Parse("3.99"), 0);
+            PlatformUtil.Instance().OnBuyGoogs("mp_removeads", double.Parse("3.99", System.Globalization.CultureInfo.InvariantCulture), 0);
         });
     }
 

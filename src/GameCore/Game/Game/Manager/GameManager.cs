@@ -318,7 +318,7 @@ public class GameManager : Singletion<GameManager>
         
         MergeItemCtrl curCtrl;
 
-        if (_column < 4 && _column < Singletion<GameManager>.instance.mergeItemCtrls.Count - 1 && _line < Singletion<GameManager>.Instance.mergeItemCtrls[_column + 1].Count-1)
+        if (_column < 4 && _column < Singletion<GameManager>.instance.mergeItemCtrls.Count - 1 && _line < Singletion<GameManager>.Instance.mergeItemCtrls[_column + 1].Count)
         {
             Debug.Log(_column);
             Debug.Log(_line);

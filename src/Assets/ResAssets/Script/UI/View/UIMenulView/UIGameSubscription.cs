@@ -62,7 +62,7 @@ public class UIGameSubscription : BaseUIPage
             TestExtend.PlayAudio(monthBtn);
             if (GameLogic.isDebug)
                 return;
-            PlatformUtil.Instance().OnBuySubscribe("month_subscribe", double.Parse("9.99"), 0);
+            PlatformUtil.Instance().OnBuySubscribe("month_subscribe", double.Parse("9.99", System.Globalization.CultureInfo.InvariantCulture), 0);
         });
         weekBtn = transform.Find("Button_Week").GetComponent<Button>();
         weekBtn.onClick.AddListener(() =>
@@ -70,7 +70,7 @@ public class UIGameSubscription : BaseUIPage
             TestExtend.PlayAudio(weekBtn);
             if (GameLogic.isDebug)
                 return;
-            PlatformUtil.Instance().OnBuySubscribe("week_subscribe", double.Parse("4.99"), 0);
+            PlatformUtil.Instance().OnBuySubscribe("week_subscribe", double.Parse("4.99", System.Globalization.CultureInfo.InvariantCulture), 0);
         });
     }
 

@@ -28,7 +28,7 @@ public class UIGameNotAds : BaseUIPage {
 			buyBtn.PlayAudio();
 			if(GameLogic.isDebug)
 				return;
-			PlatformUtil.Instance().OnBuyGoogs("mp_removeads",double.Parse("3.99"),0);
+			PlatformUtil.Instance().OnBuyGoogs("mp_removeads",double.Parse("3.99", System.Globalization.CultureInfo.InvariantCulture),0);
 		});
 	}
 }

@@ -84,7 +84,7 @@ public class UIGamePause : BaseUIPage {
 			removeAdsBtn.PlayAudio();
 			if(GameLogic.isDebug)
 				return;
-			PlatformUtil.Instance().OnBuyGoogs("mp_removeads",double.Parse("3.99"),0);
+			PlatformUtil.Instance().OnBuyGoogs("mp_removeads",double.Parse("3.99", System.Globalization.CultureInfo.InvariantCulture),0);
 		});
 		lrtbMergins = transform.Find ("LRTBMarginsPosition").GetComponent<LRTBMarginsPosition> ();
 	}
