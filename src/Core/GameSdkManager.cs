@@ -168,8 +168,8 @@ public class GameSdkManager : Singleton<GameSdkManager> {
 		}
 		string rewardType = _values[1];
 		if (rewardType == TokenReward) {
-			Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken", GameData.GameToken + 1);
-			Singletion<GameManager>.Instance.nextFreeDate = DateTime.Now.AddSeconds(600);
+			Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken", GameData.GameToken + GameStaticData.FreeReward);
+			Singletion<GameManager>.Instance.nextFreeDate = DateTime.Now.AddSeconds(GameStaticData.FreeInterval);
 			UIManager.Instance.ShowPage<UIGameReward>(1);
 		} else if (rewardType == ReviveReward) {
 			UIManager.Instance.GetPage<UIGameResurrection>().ReviveCallback();
@@ -183,7 +183,7 @@ public class GameSdkManager : Singleton<GameSdkManager> {
 			UIManager.Instance.GetPage<UIGameLottery>().WatchAdsCallback();
 		} else if (rewardType == DoubleDebris) {
 			GameData.DebrisCount += Singletion<GameManager>.Instance.debrisCount;
-			GameData.DebrisCount = GameData.DebrisCount >= 200 ? 200 : GameData.DebrisCount;
+			GameData.DebrisCount = GameData.DebrisCount >= GameStaticData.DebrisMaxCount ? GameStaticData.DebrisMaxCount : GameData.DebrisCount;
 			Singleton<GamePlayerPrefsManager>.Instance.SaveData("DebrisCount", GameData.DebrisCount);
 			UIManager.Instance.GetPage<UIGameRun>().DoubleDebris();
 		} else if (rewardType == DoubleChallenge) {

@@ -251,21 +251,21 @@ public class GameManager : Singletion<GameManager>
         if (numberList.Count == 0 ||numberList == null)
         {
             numberList = new List<int>();
-            for (int i = 0; i < 80; i++)
+            for (int i = 0; i < GameStaticData.Proportion01; i++)
             {
-                numberList.Add(1);
+                numberList.Add(GameStaticData.CardNumber01);
             }
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameStaticData.Proportion02; i++)
             {
-                numberList.Add(-1);
+                numberList.Add(GameStaticData.CardNumber02);
             }
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < GameStaticData.Proportion03; i++)
             {
-                numberList.Add(2);
+                numberList.Add(GameStaticData.CardNumber03);
             }
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < GameStaticData.Proportion04; i++)
             {
-                numberList.Add(-2);
+                numberList.Add(GameStaticData.CardNumber04);
             }
         }
         int index = RandomTool.RandomRange(0, numberList.Count);

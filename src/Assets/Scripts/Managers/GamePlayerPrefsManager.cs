@@ -152,10 +152,10 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 			return;
 		}
 		string json = PlayerPrefs.GetString("SaveData");
-		JsonData jsonData = JsonMapper.ToObject(json);
-		foreach (string key in jsonData.Keys)
+		JsonData savedData = JsonMapper.ToObject(json);
+		foreach (string key in savedData.Keys)
 		{
-			this.jsonData[key] = jsonData[key];
+			jsonData[key] = savedData[key];
 		}
 		SaveData();
 	}
@@ -166,23 +166,21 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		{
 			return;
 		}
-		JsonData jsonData = new JsonData();
-		foreach (string key in this.jsonData.Keys)
+		JsonData keptData = new JsonData();
+		foreach (string key in jsonData.Keys)
 		{
 			if (!(key == _key))
 			{
-				jsonData[key] = this.jsonData[key];
+				keptData[key] = jsonData[key];
 			}
 		}
-		this.jsonData = jsonData;
+		jsonData = keptData;
 		SaveData();
 	}
 
 	private void SaveData()
 	{
-		string empty = string.Empty;
-		empty = jsonData.ToJson();
-		PlayerPrefs.SetString("SaveData", empty);
+		PlayerPrefs.SetString("SaveData", jsonData.ToJson());
 	}
 
 	private bool Detection(string _key)
@@ -280,16 +278,16 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		{
 			this.jsonData["TasksData"] = string.Empty;
 		}
-		JsonData jsonData = JsonMapper.ToObject(this.jsonData["TasksData"].ToString());
-		if (!jsonData.Keys.Contains(_index))
+		JsonData tasksData = JsonMapper.ToObject(jsonData["TasksData"].ToString());
+		if (!tasksData.Keys.Contains(_index))
 		{
-			jsonData[_index] = _ncount;
+			tasksData[_index] = _ncount;
 		}
 		else
 		{
-			jsonData[_index] = _ncount;
+			tasksData[_index] = _ncount;
 		}
-		this.jsonData["TasksData"] = jsonData.ToJson();
+		jsonData["TasksData"] = tasksData.ToJson();
 		SaveData();
 	}
 
@@ -379,10 +377,10 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		jsonData["DiamondList"] = new JsonData();
 		for (int i = 0; i < _diamondList.Count; i++)
 		{
-			JsonData jsonData = new JsonData();
-			jsonData["DiamondColumnIndex"] = _diamondList[i].ColumnIndex;
-			jsonData["DiamondLineIndex"] = _diamondList[i].LineIndex;
-			this.jsonData["DiamondList"].Add(jsonData);
+			JsonData diamondData = new JsonData();
+			diamondData["DiamondColumnIndex"] = _diamondList[i].ColumnIndex;
+			diamondData["DiamondLineIndex"] = _diamondList[i].LineIndex;
+			jsonData["DiamondList"].Add(diamondData);
 		}
 		SaveData();
 	}
@@ -504,12 +502,12 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		{
 			return 0;
 		}
-		JsonData jsonData = JsonMapper.ToObject(this.jsonData["TasksData"].ToString());
-		if (!jsonData.Keys.Contains(_index))
+		JsonData tasksData = JsonMapper.ToObject(jsonData["TasksData"].ToString());
+		if (!tasksData.Keys.Contains(_index))
 		{
 			return 0;
 		}
-		return int.Parse(jsonData[_index].ToString());
+		return int.Parse(tasksData[_index].ToString());
 	}
 
 	public List<List<int>> GetMergeNumberInfo()

@@ -55,12 +55,11 @@ public class TimeReckonManager : Singletion<TimeReckonManager>
             timerName = string.Format("Timer For {0}{1}", _target.name, index);
             index++;
         }
-        string _tName = timerName;
-        GameObject timerObj = new GameObject(_tName);
+        GameObject timerObj = new GameObject(timerName);
         TimeReckon reckon = timerObj.AddComponent<TimeReckon>();
         reckon.target = _target;
-        reckon.ReckonName = _tName;
-        reckonDic.Add(_tName, reckon);
+        reckon.ReckonName = timerName;
+        reckonDic.Add(timerName, reckon);
         return reckon;
     }
 
