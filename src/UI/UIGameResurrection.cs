@@ -48,7 +48,7 @@ public class UIGameResurrection : BaseUIPage
         revive2Btn.onClick.AddListener(() =>
         {
             TestExtend.PlayAudio(revive2Btn);
-            if (GameData.GameToken < 15)
+            if (GameData.GameToken < GameStaticData.FirstRevivePrice)
             {
                 UIManager.Instance.ShowPage<UIGameShop>();
                 return;
@@ -57,10 +57,10 @@ public class UIGameResurrection : BaseUIPage
             {
                 PlatformUtil.Instance().OnTDEvent("使用15钻石复活");
             }
-            int h = GameData.GameToken;
-            GameData.GameToken -= 15;
+            int curToken = GameData.GameToken;
+            GameData.GameToken -= GameStaticData.FirstRevivePrice;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken", GameData.GameToken);
-            Singletion<GameManager>.Instance.SetCurToken(h);
+            Singletion<GameManager>.Instance.SetCurToken(curToken);
             ReviveCallback();
         });
 
@@ -68,7 +68,7 @@ public class UIGameResurrection : BaseUIPage
         revive3Btn.onClick.AddListener(() =>
         {
             TestExtend.PlayAudio(revive3Btn);
-            if (GameData.GameToken < 25)
+            if (GameData.GameToken < GameStaticData.SecondRevivePrice)
             {
                 UIManager.Instance.ShowPage<UIGameShop>();
                 return;
@@ -77,10 +77,10 @@ public class UIGameResurrection : BaseUIPage
             {
                 PlatformUtil.Instance().OnTDEvent("使用25钻石复活");
             }
-            int h = GameData.GameToken;
-            GameData.GameToken -= 25;
+            int curToken = GameData.GameToken;
+            GameData.GameToken -= GameStaticData.SecondRevivePrice;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken", GameData.GameToken);
-            Singletion<GameManager>.Instance.SetCurToken(h);
+            Singletion<GameManager>.Instance.SetCurToken(curToken);
             ReviveCallback();
         });
 
@@ -90,7 +90,7 @@ public class UIGameResurrection : BaseUIPage
             TestExtend.PlayAudio(refuseBtn);
             UIManager.Instance.ClosePage<UIGameResurrection>();
             GameStateManager.Instance.EnterNextState(GameStateEnum.Over);
-            if (GameData.Level >= 5 && GameData.DebrisCount >= 100)
+            if (GameData.Level >= GameStaticData.GemFactoryLevel && GameData.DebrisCount >= 100)
             {
                 UIManager.Instance.ShowPage<UIGameGemFactory>();
             }
@@ -112,7 +112,7 @@ public class UIGameResurrection : BaseUIPage
     {
         base.Start();
         refuseBtn.gameObject.SetActive(false);
-        reviceCountdown = 6;
+        reviceCountdown = GameStaticData.ReviceTimes;
         curCountdown = 1;
         curTime = 0;
 
@@ -120,7 +120,7 @@ public class UIGameResurrection : BaseUIPage
         TestExtend.SetActive(revive2Btn, false);
         TestExtend.SetActive(revive3Btn, false);
         
-        if(Singletion<GameManager>.Instance.ReviveCount==2)
+        if(Singletion<GameManager>.Instance.ReviveCount==GameStaticData.ReviveCount)
         {
             TestExtend.SetActive(revive1Btn, true);
             TestExtend.SetActive(revive2Btn, true);
@@ -147,7 +147,7 @@ public class UIGameResurrection : BaseUIPage
         }
         curCountdown = curCountdown - (Time.deltaTime / reviceCountdown);
         curTime = curTime + Time.deltaTime;
-        if (curTime >= 2)
+        if (curTime >= GameStaticData.ReviceCloseTimes)
         {
             TestExtend.SetActive(refuseBtn, true);
         }

@@ -31,13 +31,13 @@ public class UIGameReward : BaseUIPage
             DiamondCtrl diamondCtrl = Singletion<GameEntityManager>.Instance.CreateDiamond(transform, transform.position);
             diamondCtrl.RunAnimation("Appear", () =>
             {
-                Tween tween = diamondCtrl.transform.DOMove(diamondTrans.position, DiamondMoveTime)
+                diamondCtrl.transform.DOMove(diamondTrans.position, DiamondMoveTime)
                 .OnComplete(() =>
                 {
                     //货币动画
-                    int a = GameData.GameToken;
+                    int curToken = GameData.GameToken;
                     GameData.GameToken = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("PlayerToken");
-                    Singletion<GameManager>.Instance.SetCurToken(a);
+                    Singletion<GameManager>.Instance.SetCurToken(curToken);
                     Singletion<GameEntityManager>.Instance.RecoveryDiamond(diamondCtrl);
                     UIManager.Instance.ClosePage(this);
                 });
@@ -53,7 +53,7 @@ public class UIGameReward : BaseUIPage
                 tr.StartTimerForSecond(i*DiamondDelayTime,()=> {
                     diamondCtrl.RunAnimation("Appear", () =>
                     {
-                        Tween tween = diamondCtrl.transform.DOMove(diamondTrans.position, DiamondMoveTime)
+                        diamondCtrl.transform.DOMove(diamondTrans.position, DiamondMoveTime)
                         .OnComplete(() =>
                         {
                             Singletion<GameEntityManager>.Instance.RecoveryDiamond(diamondCtrl);
@@ -63,11 +63,11 @@ public class UIGameReward : BaseUIPage
 
             }
 
-            TimeReckon v1 = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);
-            v1.StartTimerForSecond(1, () => {
-                int a = GameData.GameToken;
+            TimeReckon reckonAddToken = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);
+            reckonAddToken.StartTimerForSecond(1, () => {
+                int curToken = GameData.GameToken;
                 GameData.GameToken = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("PlayerToken");
-                Singletion<GameManager>.Instance.SetCurToken(a);
+                Singletion<GameManager>.Instance.SetCurToken(curToken);
             });
 
 

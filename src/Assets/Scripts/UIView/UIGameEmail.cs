@@ -102,8 +102,7 @@ public class UIGameEmail : BaseUIPage
 
     private void ClearMail()
     {
-        int index = contentTrans.childCount-1;
-        for (int i = index; i >= 0; i--)
+        for (int i = contentTrans.childCount - 1; i >= 0; i--)
         {
             Object.Destroy(contentTrans.GetChild(i).gameObject);
         }
@@ -111,7 +110,6 @@ public class UIGameEmail : BaseUIPage
 
     public void SetToken(int _tokenCount)
     {
-        Vector3 pos = Vector3.zero;
         //钻石飞到主界面
         for (int index = 0; index < 4; index++)
         {

@@ -69,7 +69,7 @@ public class UIGameGemFactory : BaseUIPage
         debrisCountText.text = GameData.DebrisCount.ToString();
         diamondCountText.text = Mathf.CeilToInt(GameData.DebrisCount / 1.25f).ToString();
         diamondText.text = Mathf.CeilToInt(GameData.DebrisCount / 1.25f).ToString();
-        float sliderValue = ((float)GameData.DebrisCount) / 200F;
+        float sliderValue = GameData.DebrisCount / (float)GameStaticData.DebrisMaxCount;
         sliderValue = sliderValue >= 1F ? 1F : sliderValue;
         slider.fillAmount = sliderValue;
         TestExtend.SetActive(collectBtn, GameData.DebrisCount >= 100);

@@ -86,7 +86,7 @@ public class UIGameLottery : BaseUIPage
         diamondBtn.onClick.AddListener(delegate ()
         {
             TestExtend.PlayAudio(diamondBtn);
-            if (GameData.GameToken < 2)
+            if (GameData.GameToken < GameStaticData.LotteryPrice)
             {
                 //购买Token
                 UIManager.Instance.ShowPage<UIGameShop>();
@@ -94,7 +94,7 @@ public class UIGameLottery : BaseUIPage
             else
             {
                 int curToken = GameData.GameToken;
-                GameData.GameToken -= 2;
+                GameData.GameToken -= GameStaticData.LotteryPrice;
                 Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken", GameData.GameToken);
                 Singletion<GameManager>.Instance.SetCurToken(curToken);
                 StartLottery();

@@ -4,7 +4,7 @@ using DG.Tweening;
 public class UIGameMoreGems : BaseUIPage
 {
 
-    private Button revive1Btn;
+    private Button watchAdsBtn;
     private Button refuseBtn;
     private Image reciveCountDownImage;
 
@@ -20,12 +20,12 @@ public class UIGameMoreGems : BaseUIPage
     protected override void Awake()
     {
         base.Awake();
-        revive1Btn = transform.Find("Static_Image_Bg/Button_WatchAds").GetComponent<Button>();
-        revive1Btn.onClick.AddListener(delegate ()
+        watchAdsBtn = transform.Find("Static_Image_Bg/Button_WatchAds").GetComponent<Button>();
+        watchAdsBtn.onClick.AddListener(delegate ()
         {
             //打开广告
             //播放音效
-            TestExtend.PlayAudio(revive1Btn);
+            TestExtend.PlayAudio(watchAdsBtn);
             if (GameLogic.isDebug)
             {
                 Singleton<GameSdkManager>.Instance.SDKCallBack(string.Format("{0} 1 {1}", "Rewarded", "DoubleToken"));

@@ -31,7 +31,7 @@ public class UIGameNewRecord : BaseUIPage {
 		RunAnimation(gameobject, "Enable", () =>
 		             {
 			TimeReckon timeReckon = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);
-			timeReckon.StartTimerForSecond(3f,()=>
+			timeReckon.StartTimerForSecond(DelayTimes,()=>
 			                               {
 				RunAnimation(gameobject, "Disable", () =>
 				             {

@@ -103,8 +103,8 @@ public class UIGameResult : BaseUIPage {
 				canTips=true;
 			}else {
 				DateTime startTime = Convert.ToDateTime (startTimeText);
-				int surplusTime=(nowTime.Date-startTime.Date).Days;
-				if(surplusTime>=1)
+				int passedDays=(nowTime.Date-startTime.Date).Days;
+				if(passedDays>=1)
 				{
 					canTips=true;
 				}

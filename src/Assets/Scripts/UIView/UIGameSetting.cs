@@ -97,22 +97,22 @@ public class UIGameSetting : BaseUIPage
 
     protected override void Start()
     {
-        int soundOpen = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("SoundOpen");
-        int musicOpen = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("MusicOpen");
-        int shockOpen = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ShockOpen");
+        int soundState = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("SoundOpen");
+        int musicState = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("MusicOpen");
+        int shockState = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ShockOpen");
 
 
-        bool isSoundOpen = (soundOpen == 1);
-        this.soundOpen.gameObject.SetActive(isSoundOpen);
-        this.soundClose.gameObject.SetActive(!isSoundOpen);
+        bool isSoundOpen = (soundState == 1);
+        soundOpen.gameObject.SetActive(isSoundOpen);
+        soundClose.gameObject.SetActive(!isSoundOpen);
 
-        bool isMusicOpen = (musicOpen == 1);
-        this.musicOpen.gameObject.SetActive(isMusicOpen);
-        this.musicClose.gameObject.SetActive(!isMusicOpen);
+        bool isMusicOpen = (musicState == 1);
+        musicOpen.gameObject.SetActive(isMusicOpen);
+        musicClose.gameObject.SetActive(!isMusicOpen);
 
-        bool isShockOpen = (shockOpen == 1);
-        this.shockOpen.gameObject.SetActive(isShockOpen);
-        this.shockClose.gameObject.SetActive(!isShockOpen);
+        bool isShockOpen = (shockState == 1);
+        shockOpen.gameObject.SetActive(isShockOpen);
+        shockClose.gameObject.SetActive(!isShockOpen);
 
         idText.text = string.Format("UID:{0}", GameData.ID);
         newMail.SetActive(Singletion<GameManager>.Instance.mailList.Count > 0);

@@ -104,28 +104,28 @@ public class UIGameShop : BaseUIPage
 
     public void SetToken(int _index,int _tokenCount)
     {
-        Vector3 tmp = Vector3.zero;
+        Vector3 pos = Vector3.zero;
         if (_index == 1)
         {
-            tmp = transform.Find("Static_Image_Bg/Scroll View/Grid/ShopItem1/Image_Item").transform.position;
+            pos = transform.Find("Static_Image_Bg/Scroll View/Grid/ShopItem1/Image_Item").transform.position;
         }
         else if (_index == 2)
         {
-            tmp = transform.Find("Static_Image_Bg/Scroll View/Grid/ShopItem2/Image_Item").transform.position;
+            pos = transform.Find("Static_Image_Bg/Scroll View/Grid/ShopItem2/Image_Item").transform.position;
         }
         else if (_index == 3)
         {
-            tmp = transform.Find("Static_Image_Bg/Scroll View/Grid/ShopItem3/Image_Item").transform.position;
+            pos = transform.Find("Static_Image_Bg/Scroll View/Grid/ShopItem3/Image_Item").transform.position;
         }
         for (int i = 0; i < 4; i++)
         {
-            DiamondCtrl tConfetti = Singletion<GameEntityManager>.Instance.CreateDiamond(tokenPos, tmp);
-            TimeReckon tr1 = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(tConfetti.gameobject);
+            DiamondCtrl diamond = Singletion<GameEntityManager>.Instance.CreateDiamond(tokenPos, pos);
+            TimeReckon tr1 = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(diamond.gameobject);
             tr1.StartTimerForSecond(i * DiamondDelayTime, () =>
             {
-                tConfetti.RunAnimation("Appear", () => {
-                    tConfetti.transform.DOMove(tokenPos.position, DiamondMoveTime).onComplete = () => {
-                        Singletion<GameEntityManager>.Instance.RecoveryDiamond(tConfetti);
+                diamond.RunAnimation("Appear", () => {
+                    diamond.transform.DOMove(tokenPos.position, DiamondMoveTime).onComplete = () => {
+                        Singletion<GameEntityManager>.Instance.RecoveryDiamond(diamond);
                     };
                 });
             });
@@ -154,8 +154,8 @@ public class UIGameShop : BaseUIPage
                 Singletion<GameManager>.Instance.curToken = GameData.GameToken;
                 Singletion<GameManager>.Instance.isUpdateToken = false;
             }
-            float fAttributeValue = Singletion<GameManager>.Instance.curToken;
-            tokenText.text = Mathf.FloorToInt(fAttributeValue).ToString();
+            float tempToken = Singletion<GameManager>.Instance.curToken;
+            tokenText.text = Mathf.FloorToInt(tempToken).ToString();
         }
     }
 }

@@ -149,13 +149,13 @@ public class UIGameSkin : BaseUIPage
 
         Transform gemsUnlock = lockTrans.Find("GemsUnlock");
         Transform levelUnlock = lockTrans.Find("LevelUnlock");
-        SkinData tmpData = GameStaticDataManager.GetSkinDataBaseIndex(_skinIndex);
+        SkinData skinData = GameStaticDataManager.GetSkinDataBaseIndex(_skinIndex);
 
         //等级解锁
-        if (tmpData.UnlockType == 1)
+        if (skinData.UnlockType == 1)
         {
             //解锁条件符合情况下
-            if (tmpData.UnlockCondition <= GameData.Level)
+            if (skinData.UnlockCondition <= GameData.Level)
             {
                 TestExtend.SetActive(lockTrans, false);
                 TestExtend.SetActive(unlockTrans, true);
@@ -169,7 +169,7 @@ public class UIGameSkin : BaseUIPage
         }
             
         //宝石解锁
-        else if (tmpData.UnlockType == 2)
+        else if (skinData.UnlockType == 2)
         {
 
             TestExtend.SetActive(levelUnlock, false);
@@ -194,8 +194,8 @@ public class UIGameSkin : BaseUIPage
                 Singletion<GameManager>.Instance.curToken = GameData.GameToken;
                 Singletion<GameManager>.Instance.isUpdateToken = false;
             }
-            float fAttributeValue = Singletion<GameManager>.Instance.curToken;
-            tokenText.text = Mathf.FloorToInt(fAttributeValue).ToString();
+            float tempToken = Singletion<GameManager>.Instance.curToken;
+            tokenText.text = Mathf.FloorToInt(tempToken).ToString();
         }
     }
 }

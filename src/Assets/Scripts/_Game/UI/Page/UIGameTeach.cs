@@ -99,8 +99,7 @@ public class UIGameTeach : BaseUIPage
     {
         get
         {
-            Vector2 temp = new Vector2(0, 1);
-            return temp;
+            return new Vector2(0, 1);
         }
     }
 
@@ -578,7 +577,6 @@ public class UIGameTeach : BaseUIPage
         int step = 0;
         MergeItemCtrl currMerge = mergeItemCtrls[_column];
         detectionMergeList.Add(currMerge);
-        int originalNum = currMerge.Number;
         if (_column < mergeItemCtrls.Count - 1) GetNextMergeBaseTarget(currMerge, step + 1, _column + 1);
         if (_column > 0) GetNextMergeBaseTarget(currMerge, step + 1, _column - 1);
         MergeAnimation(currMerge);
