@@ -65,8 +65,8 @@ public class CardCtrl : BaseCtrl, IUIAnimator
     {
         if (dragAction != null) { dragAction(eventData); return; }
         if (!isPress) return;
-        Vector3 local = UIManager.Instance.uiCamera.ScreenToWorldPoint(eventData.position);
-        transform.position = new Vector2(local.x, local.y) + UIGameTeach.Deviation;
+        Vector3 worldPos = UIManager.Instance.uiCamera.ScreenToWorldPoint(eventData.position);
+        transform.position = new Vector2(worldPos.x, worldPos.y) + UIGameTeach.Deviation;
 
         MergeRaycast merge = UIGameTeach.GetRaycastLine(UIManager.Instance.uiCamera.WorldToScreenPoint(transform.position));
         if (merge != null && !Singletion<GameManager>.Instance.DetectionCourse(merge)) merge = null;

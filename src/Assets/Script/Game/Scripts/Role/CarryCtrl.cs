@@ -29,10 +29,10 @@ public class CarryCtrl : BaseCtrl, IUIAnimator
 
     #endregion
 
-    /// <summary>橘色列下标</summary>
+    /// <summary>角色列下标</summary>
     public int ColumnIndex { get; set; }
 
-    /// <summary>橘色行下标</summary>
+    /// <summary>角色行下标</summary>
     public int LineIndex { get; set; }
 
     /// <summary>

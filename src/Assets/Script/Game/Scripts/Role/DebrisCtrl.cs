@@ -3,23 +3,23 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// 役猶痰諾諒녜
+/// 碎片控制体
 /// </summary>
 public class DebrisCtrl : BaseCtrl, IUIAnimator
 {
-    /// <summary>UI땐뻣諒</summary>
+    /// <summary>UI动画体</summary>
     UIAnimator uIAnimator;
 
-    /// <summary>鑒俚커눔</summary>
+    /// <summary>数字文本</summary>
     Text numberText;
 
-    /// <summary>鑒俚</summary>
+    /// <summary>数量</summary>
     public int Count { get; set; }
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public DebrisCtrl(GameObject _go, int _nCount) : base(_go)
@@ -34,7 +34,7 @@ public class DebrisCtrl : BaseCtrl, IUIAnimator
     #endregion
 
     /// <summary>
-    /// 꾸鱗땐뻣
+    /// 播放动画
     /// </summary>
     public void RunAnimation(string _name, Action _action = null)
     {
@@ -42,7 +42,7 @@ public class DebrisCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 粥츤暠속콘鯤소
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {

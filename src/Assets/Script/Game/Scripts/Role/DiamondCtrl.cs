@@ -2,17 +2,17 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// 비寧瞳빻역辜
+/// 钻石控制体
 /// </summary>
 public class DiamondCtrl : BaseCtrl, IUIAnimator
 {
-    /// <summary>UI땐뻣諒</summary>
+    /// <summary>UI动画体</summary>
     UIAnimator uIAnimator;
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public DiamondCtrl(GameObject _go) : base(_go)
@@ -22,7 +22,7 @@ public class DiamondCtrl : BaseCtrl, IUIAnimator
     #endregion
 
     /// <summary>
-    /// 꾸鱗땐뻣
+    /// 播放动画
     /// </summary>
     public void RunAnimation(string _name, Action _action = null)
     {
@@ -30,7 +30,7 @@ public class DiamondCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 粥츤暠속콘鯤소
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {

@@ -3,11 +3,11 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// 句茶뤼훙
+/// 消除特效控制体
 /// </summary>
 public class EliminateEffectCtrl : BaseCtrl
 {
-    /// <summary>句茶珂쇌</summary>
+    /// <summary>消除时间</summary>
     public const float EliminateTime = 0.9f;
 
     /// <summary>图片</summary>
@@ -16,10 +16,10 @@ public class EliminateEffectCtrl : BaseCtrl
     /// <summary>UI动画体</summary>
     UIAnimator uIAnimator;
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public EliminateEffectCtrl(GameObject _go) : base(_go)
@@ -28,7 +28,7 @@ public class EliminateEffectCtrl : BaseCtrl
     #endregion
 
     /// <summary>
-    /// Start橄昑
+    /// 生命周期开始（计时后回收）
     /// </summary>
     protected override void Start()
     {
@@ -41,7 +41,7 @@ public class EliminateEffectCtrl : BaseCtrl
     }
 
     /// <summary>
-    /// 粥츤암鑒
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {

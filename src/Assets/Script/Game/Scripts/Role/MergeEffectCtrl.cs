@@ -4,20 +4,20 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// 브쵱昑鑒
+/// 合成数字特效
 /// </summary>
 public class MergeEffectCtrl : BaseCtrl, IUIAnimator
 {
-    /// <summary>暠뎠暠暠暠暠暠暠暠暠暠</summary>
+    /// <summary>图片</summary>
     Image image;
 
-    /// <summary>UI땐뻣諒</summary>
+    /// <summary>UI动画体</summary>
     UIAnimator uIAnimator;
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public MergeEffectCtrl(GameObject _go, int _num) : base(_go)
@@ -30,7 +30,7 @@ public class MergeEffectCtrl : BaseCtrl, IUIAnimator
     #endregion
 
     /// <summary>
-    /// 꾸鱗땐뻣
+    /// 播放动画，结束后回收
     /// </summary>
     public void RunAnimation(string _name, Action _action = null)
     {
@@ -45,7 +45,7 @@ public class MergeEffectCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 粥츤暠속콘鯤소
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {

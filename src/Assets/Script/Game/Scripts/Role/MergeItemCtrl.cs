@@ -6,65 +6,65 @@ using LitJson;
 using DG.Tweening;
 
 /// <summary>
-/// 브쵱昑鑒暠앙暠
+/// 合成数字项控制体
 /// </summary>
 public class MergeItemCtrl : BaseCtrl, IUIAnimator
 {
-    /// <summary>커꿔</summary>
+    /// <summary>数字项尺寸</summary>
     public static Vector2 size = new Vector2(238, 238);
 
-    /// <summary>鑒俚路죄넋埼</summary>
+    /// <summary>数字图片名</summary>
     public const string numberName = "Num_{0}";
 
-    /// <summary>鑒俚路죄넋埼踞좆</summary>
+    /// <summary>数字高亮图片名</summary>
     public const string numberHighLightName = "NumHighlight_{0}";
 
-    /// <summary>돨몸땐뻣珂쇌</summary>
+    /// <summary>缩放动画时间</summary>
     public const float UpdateScale = 0.5f;
 
-    /// <summary>툭窟盧땡珂쇌</summary>
+    /// <summary>曲线移动时间</summary>
     public const float CurveMove = 0.75f;
 
-    /// <summary>角뤠槨淃石</summary>
+    /// <summary>是否带钻石</summary>
     public bool isDiamond;
 
-    /// <summary>暠뎠暠暠暠暠暠暠暠暠暠</summary>
+    /// <summary>图片</summary>
     Image image;
 
-    /// <summary>暠뎠暠暠暠暠暠暠暠暠暠</summary>
+    /// <summary>高亮图片</summary>
     Image highLight;
 
-    /// <summary>暠暠暠暠暠暠暠暠</summary>
+    /// <summary>按钮</summary>
     Button button;
 
-    /// <summary>UI땐뻣諒</summary>
+    /// <summary>UI动画体</summary>
     UIAnimator uIAnimator;
 
-    /// <summary>淃石暠</summary>
+    /// <summary>钻石图标</summary>
     GameObject diamond;
 
-    /// <summary>뫘홉昑鑒눔暠</summary>
+    /// <summary>特效父节点</summary>
     Transform effectFrame;
 
-    #region 풍김櫓暠
+    #region 属性
 
-    /// <summary>橘窟경굶</summary>
+    /// <summary>列下标</summary>
     public int ColumnIndex { get; set; }
 
-    /// <summary>橘窟경굶</summary>
+    /// <summary>行下标</summary>
     public int LineIndex { get; set; }
 
-    /// <summary>毆놓묏변</summary>
+    /// <summary>合成检测回调</summary>
     public Action<MergeItemCtrl> detectionAction { get; private set; }
 
-    /// <summary>鑒俚</summary>
+    /// <summary>数字</summary>
     public int Number { get; private set; }
     #endregion
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public MergeItemCtrl(GameObject _go, int _num, Transform _effParent) : base(_go)
@@ -91,7 +91,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     #endregion
 
     /// <summary>
-    /// 혤매珂변鑒
+    /// 设置合成检测回调
     /// </summary>
     /// <param name="_action"></param>
     public void SetMergeDetection(Action<MergeItemCtrl> _action)
@@ -100,7 +100,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 객큐랙箇
+    /// 设置按钮点击
     /// </summary>
     public void SetButtonClick(UnityAction _action)
     {
@@ -108,7 +108,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 愷접틉쳔
+    /// 设置是否带钻石
     /// </summary>
     /// <param name="_isdiamond"></param>
     public void SetDiamond(bool _isdiamond)
@@ -119,7 +119,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 뎠품瞳써ald暠
+    /// 设置世界坐标
     /// </summary>
     public override void SetPosition(Vector3 _pos)
     {
@@ -129,7 +129,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 뎠品굶뒈써ald暠
+    /// 设置本地坐标
     /// </summary>
     public override void SetLocalPosition(Vector3 _pos)
     {
@@ -139,7 +139,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 생목廬뒤녑婁
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {
@@ -151,7 +151,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     #region TriggerComponent
 
     /// <summary>
-    /// 뎠品뇰랙흙珂딜눔왯
+    /// 添加触发组件
     /// </summary>
     T AddTriggerComponent<T>(MergeItemCtrl _ctrl) where T : MergeRaycast
     {
@@ -163,7 +163,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 盧땡珂딜눔왯
+    /// 移除触发组件
     /// </summary>
     void RemoveComponent<T>() where T : MergeRaycast
     {
@@ -176,7 +176,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 檢렀踞좆暠
+    /// 设置高亮
     /// </summary>
     public void SetHighLight(bool _isHighlight)
     {
@@ -189,16 +189,16 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 브쵱慤숭뇌嫩1
+    /// 合成：数字加1
     /// </summary>
     public void MergeNumber(Action _action = null)
     {
         Number++;
 
-        //렷렴
+        //震动
         Singleton<SoundManage>.Instance.PlayShock();
 
-        //뫘劤샙暠
+        //更新图片
         image.sprite = DynamicUISpriteManager.Instance.BaseNameAndTypeGetSprite(GameData.SkinIndex.ToString(), string.Format(numberName, Number.ToString("00")));
         highLight.sprite = DynamicUISpriteManager.Instance.BaseNameAndTypeGetSprite(GameData.SkinIndex.ToString(), string.Format(numberHighLightName, Number.ToString("00")));
 
@@ -209,7 +209,7 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 브쵱慤숭뇌嫩몸鑒俚
+    /// 合成：数字加上指定值
     /// </summary>
     public void MergeNumber(int _number, Action _action = null)
     {
@@ -224,10 +224,10 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
 
             return;
         }
-        //땐뻣
+        //播放缩小动画
         RunAnimation("Narrow", () =>
         {
-            //뫘劤샙暠
+            //更新图片
             image.sprite = DynamicUISpriteManager.Instance.BaseNameAndTypeGetSprite(GameData.SkinIndex.ToString(), string.Format(numberName, Number.ToString("00")));
             highLight.sprite = DynamicUISpriteManager.Instance.BaseNameAndTypeGetSprite(GameData.SkinIndex.ToString(), string.Format(numberHighLightName, Number.ToString("00")));
             MergeEffectCtrl effctrl = Singletion<GameEntityManager>.Instance.CreateMergeEffect(effectFrame, Number, transform.position);
@@ -245,17 +245,17 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     #endregion
 
     /// <summary>
-    /// 브쵱꿎桿
+    /// 合成后回收
     /// </summary>
     public void MergeRecovery()
     {
         Singletion<GameEntityManager>.Instance.RecoveryMergeItem(this);
     }
 
-    #region 땐뻣폘철
+    #region 动画
 
     /// <summary>
-    /// 꾸鱗땐뻣
+    /// 播放动画
     /// </summary>
     /// <param name="_name"></param>
     public void RunAnimation(string _name, Action _action = null)
@@ -264,33 +264,33 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
     }
 
     /// <summary>
-    /// 曲離盧땡돨몸튤듬
+    /// 曲线移动坐标
     /// </summary>
     public void CurveMovePos(Vector3 _pos, Action _action)
     {
-        //절檄긋얼혐땍屢
+        //路径点数组
         Vector3[] waypoints = new Vector3[3];
 
-        //절檄
+        //起点
         waypoints[0] = transform.localPosition;
-        //굶뒈
+        //先移到目标世界坐标
         SetPosition(_pos);
-        //돨굶뒈
+        //终点（本地坐标）
         waypoints[2] = transform.localPosition;
         SetLocalPosition(waypoints[0]);
 
-        //렀넋防렴莉
+        //方向向量
         Vector3 dir = waypoints[2] - waypoints[0];
 
-        //蕨좆낀똑
+        //向量长度
         float length = Vector3.Distance(waypoints[0], waypoints[2]);
-        //櫓듐
+        //中点
         Vector3 center = dir / 2;
 
-        //렀一뺏돕레貫꺄
+        //归一化
         dir.Normalize();
 
-        //귑몸듐
+        //控制点
         waypoints[1] = waypoints[0] + center - new Vector3(-dir.y, dir.x, 0) * (length / 4);
 
         transform.DOLocalPath(waypoints, CurveMove, PathType.CatmullRom, PathMode.Full3D).onComplete = () =>
@@ -305,10 +305,10 @@ public class MergeItemCtrl : BaseCtrl, IUIAnimator
 }
 
 /// <summary>
-/// 넋埼눔왯
+/// 数字项射线检测组件
 /// </summary>
 public class MergeRaycast : MonoBehaviour
 {
-    /// <summary>브쵱珂변鑒</summary>
+    /// <summary>所属数字项</summary>
     public MergeItemCtrl mergeItem { get; set; }
 }

@@ -3,23 +3,23 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// 브쵱롸츰昑鑒
+/// 合成得分控制体
 /// </summary>
 public class MergeScoreCtrl : BaseCtrl
 {
-    /// <summary>盧땡珂쇌</summary>
+    /// <summary>移动时间</summary>
     public const float MoveTimes = 0.3f;
 
-    /// <summary>盧땡멕똑</summary>
+    /// <summary>移动高度</summary>
     public const float MoveHeight = 200f;
 
-    /// <summary>롸츰커눔</summary>
+    /// <summary>分数文本</summary>
     Text scoreText;
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public MergeScoreCtrl(GameObject _go, int _score) : base(_go)
@@ -36,7 +36,7 @@ public class MergeScoreCtrl : BaseCtrl
     #endregion
 
     /// <summary>
-    /// 뫘劤
+    /// 更新（每帧上移）
     /// </summary>
     public override void Update()
     {
@@ -44,7 +44,7 @@ public class MergeScoreCtrl : BaseCtrl
     }
 
     /// <summary>
-    /// 粥츤暠속콘鯤소
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {

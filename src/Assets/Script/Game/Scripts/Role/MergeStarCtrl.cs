@@ -3,41 +3,41 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 /// <summary>
-/// 브쵱뚜箕昑鑒
+/// 合成星星特效控制体
 /// </summary>
 public class MergeStarCtrl : BaseCtrl
 {
-    /// <summary>遼렛珂쇌</summary>
+    /// <summary>出现时间</summary>
     public const float AppearTimes = 0.3f;
 
-    /// <summary>뚝던꼇珂변鑒</summary>
+    /// <summary>出现间隔</summary>
     public const float AppearInterval = 0.15f;
 
-    /// <summary>句茶珂쇌</summary>
+    /// <summary>消失时间</summary>
     public const float DisappearTimes = 0.5f;
 
-    /// <summary>UI땐뻣諒</summary>
+    /// <summary>UI动画体</summary>
     UIAnimator uIAnimator;
 
-    /// <summary>暠뎠</summary>
+    /// <summary>图片</summary>
     Image image01;
 
-    /// <summary>暠뎠</summary>
+    /// <summary>图片</summary>
     Image image02;
 
-    /// <summary>暠뎠</summary>
+    /// <summary>图片</summary>
     Image image03;
 
-    /// <summary>暠뎠</summary>
+    /// <summary>图片</summary>
     Image image04;
 
-    /// <summary>뫘홉昑鑒눔暠</summary>
+    /// <summary>特效父节点</summary>
     Transform effectFrame;
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
     /// <param name="_go"></param>
     public MergeStarCtrl(GameObject _go, Transform _effectFrame) : base(_go)
@@ -54,34 +54,34 @@ public class MergeStarCtrl : BaseCtrl
     #endregion
 
     /// <summary>
-    /// 꾸鱗땐뻣
+    /// 播放动画
     /// </summary>
     public void RunAnimation(System.Action _action = null)
     {
         uIAnimator.RunAnimation("Init", () =>
         {
-            Image temp = image01;
+            Image starImage = image01;
 
             for (int i = 0; i < 4; i++)
             {
                 switch (i)
                 {
                     case 0:
-                        temp = image01;
+                        starImage = image01;
                         break;
                     case 1:
-                        temp = image02;
+                        starImage = image02;
                         break;
                     case 2:
-                        temp = image03;
+                        starImage = image03;
                         break;
                     case 3:
-                        temp = image04;
+                        starImage = image04;
                         break;
                 }
                 if (i == 3)
                 {
-                    AppearAnimation(temp, AppearInterval * i, () =>
+                    AppearAnimation(starImage, AppearInterval * i, () =>
                     {
                         Singletion<GameEntityManager>.Instance.RecoveryEntity(this);
 
@@ -93,7 +93,7 @@ public class MergeStarCtrl : BaseCtrl
                 }
                 else
                 {
-                    AppearAnimation(temp, AppearInterval * i);
+                    AppearAnimation(starImage, AppearInterval * i);
                 }
             }
         });
@@ -105,7 +105,7 @@ public class MergeStarCtrl : BaseCtrl
     }
 
     /// <summary>
-    /// 角孺寧몸暠뎠돨땐뻣
+    /// 单个图片的出现动画
     /// </summary>
     /// <param name="_image"></param>
     void AppearAnimation(Image _image, float _delayTimes, System.Action _action = null)
@@ -129,7 +129,7 @@ public class MergeStarCtrl : BaseCtrl
     }
 
     /// <summary>
-    /// 粥츤暠속콘鯤소
+    /// 生命周期结束
     /// </summary>
     protected override void OnDestroy()
     {

@@ -5,40 +5,40 @@ using LitJson;
 using DG.Tweening;
 
 /// <summary>
-/// 브쵱탤珂鑒앴
+/// 合成步骤数据
 /// </summary>
 public class MergeStepData : BaseData
 {
-    //브쵱꼇珂
+    //每步合成间隔时间
     public static float MergeTime = 0.1f;
 
-    //브쵱꼇珂
+    //合成步数
     public int StepNumber;
 
-    //커깃瞳
+    //目标数字项
     public MergeItemCtrl target;
 
-    //브쵱객
+    //被合成的数字项
     public MergeItemCtrl merge;
 
-    #region 뭐芚변鑒
+    #region 构造函数
 
     /// <summary>
-    /// 뭐芚변鑒
+    /// 构造函数
     /// </summary>
-    /// <param name="_target">커깃瞳</param>
-    /// <param name="_mergeGo">브쵱瞳</param>
-    /// <param name="_step">꼇珂</param>
-    public MergeStepData(MergeItemCtrl _target, MergeItemCtrl _mergeGo, int _step)
+    /// <param name="_target">目标数字项</param>
+    /// <param name="_merge">被合成的数字项</param>
+    /// <param name="_step">步数</param>
+    public MergeStepData(MergeItemCtrl _target, MergeItemCtrl _merge, int _step)
     {
         target = _target;
-        merge = _mergeGo;
+        merge = _merge;
         StepNumber = _step;
     }
     #endregion
 
     /// <summary>
-    /// 꾸鱗땐뻣
+    /// 按步数延时回调
     /// </summary>
     /// <param name="_step"></param>
     public void RunAnimation(int _step, Action _action)
