@@ -2067,8 +2067,7 @@ public class UIGameRun : BaseUIPage {
                 Singletion<GameManager>.Instance.isUpdateToken = false;
             }
 
-            float value = Singletion<GameManager>.Instance.curToken;
-            tokenText.text = Mathf.FloorToInt(value).ToString();
+            tokenText.text = Mathf.FloorToInt(Singletion<GameManager>.Instance.curToken).ToString();
         }
 
     }
@@ -2112,8 +2111,7 @@ public class UIGameRun : BaseUIPage {
                 isUpdateScore = false;
             }
 
-            float value = updateScore;
-            curScoreText.text = Mathf.FloorToInt(value).ToString();
+            curScoreText.text = Mathf.FloorToInt(updateScore).ToString();
         }
 
     }

@@ -154,8 +154,7 @@ public class UIGameShop : BaseUIPage
                 Singletion<GameManager>.Instance.curToken = GameData.GameToken;
                 Singletion<GameManager>.Instance.isUpdateToken = false;
             }
-            float tempToken = Singletion<GameManager>.Instance.curToken;
-            tokenText.text = Mathf.FloorToInt(tempToken).ToString();
+            tokenText.text = Mathf.FloorToInt(Singletion<GameManager>.Instance.curToken).ToString();
         }
     }
 }

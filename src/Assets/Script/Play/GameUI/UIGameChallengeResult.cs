@@ -176,8 +176,8 @@ public class UIGameChallengeResult : BaseUIPage
     public void SetToken(int _num,bool isDouble = true)
     {
         canClick = false;
-        int num = (_num >= 4) ? 4 : _num;
-        for (int i = 0; i < num; i++)
+        int diamondCount = (_num >= 4) ? 4 : _num;
+        for (int i = 0; i < diamondCount; i++)
         {
             DiamondCtrl dc = Singletion<GameEntityManager>.Instance.CreateDiamond(tokenPos, rewardPos.position);
             TimeReckon tr = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(dc.gameobject);
@@ -195,9 +195,9 @@ public class UIGameChallengeResult : BaseUIPage
 
         TimeReckon tr2 = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);
         tr2.StartTimerForSecond(1.0f, () => {
-            int queryGameToken = GameData.GameToken;
+            int oldToken = GameData.GameToken;
             GameData.GameToken = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("PlayerToken");
-            Singletion<GameManager>.Instance.SetCurToken(queryGameToken);
+            Singletion<GameManager>.Instance.SetCurToken(oldToken);
         });
 
         TimeReckon tr3 = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);

@@ -45,17 +45,17 @@ public class UIGameChallengeResurrection : BaseUIPage
         revive2Btn.onClick.AddListener(() =>
         {
             TestExtend.PlayAudio(revive2Btn);
-            if (GameData.GameToken < 30)
+            if (GameData.GameToken < GameStaticData.ChallengeFirstRevivePrice)
             {
                 UIManager.Instance.ShowPage<UIGameShop>();
                 return;
             }
             if (!GameLogic.isDebug)
                 PlatformUtil.Instance().OnTDEvent("挑战使用30钻石复活");
-            int queryGameToken = GameData.GameToken;
-            GameData.GameToken -= 30;
+            int oldToken = GameData.GameToken;
+            GameData.GameToken -= GameStaticData.ChallengeFirstRevivePrice;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken", GameData.GameToken);
-            Singletion<GameManager>.Instance.SetCurToken(queryGameToken);
+            Singletion<GameManager>.Instance.SetCurToken(oldToken);
             ReviveCallback();
         });
 

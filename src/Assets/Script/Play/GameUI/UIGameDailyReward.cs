@@ -113,10 +113,9 @@ public class UIGameDailyReward : BaseUIPage
 
     private void UpdateTime()
     {
-        System.DateTime dt = System.DateTime.Today.AddDays(1).Date;//获取明天零点时间
-        System.TimeSpan a = dt - System.DateTime.Now;
-        double totalTime = a.TotalSeconds;
-        refreshTimeText.text = string.Format("{0}:{1}:{2}", (int)a.TotalSeconds / 3600, (int)a.TotalSeconds % 3600 / 60, ((int)a.TotalSeconds % 60).ToString("00"));
+        System.DateTime tomorrow = System.DateTime.Today.AddDays(1).Date;//获取明天零点时间
+        System.TimeSpan remaining = tomorrow - System.DateTime.Now;
+        refreshTimeText.text = string.Format("{0}:{1}:{2}", (int)remaining.TotalSeconds / 3600, (int)remaining.TotalSeconds % 3600 / 60, ((int)remaining.TotalSeconds % 60).ToString("00"));
     }
 
     private void DetectionSignIn_Continuous()
@@ -125,20 +124,20 @@ public class UIGameDailyReward : BaseUIPage
         TestExtend.SetActive(doubleBtn, Singleton<GamePlayerPrefsManager>.Instance.GetIntData("DailyDoubleReward") != 1);
         TestExtend.SetActive(getMask, Singleton<GamePlayerPrefsManager>.Instance.GetIntData("DailyReward") == 1);
         TestExtend.SetActive(doubleMask, Singleton<GamePlayerPrefsManager>.Instance.GetIntData("DailyDoubleReward") == 1);
-        string str = string.Empty;
-        Singleton<GamePlayerPrefsManager>.Instance.GetSignInData(out str, out dayNum);
+        string signInTime;
+        Singleton<GamePlayerPrefsManager>.Instance.GetSignInData(out signInTime, out dayNum);
 
-        System.DateTime dt2 = System.DateTime.Now;
-        if (str == string.Empty)
+        System.DateTime now = System.DateTime.Now;
+        if (signInTime == string.Empty)
         {
             dayNum = 1;
             dailyDay = 0;
         }
         else
         {
-            System.DateTime val = System.Convert.ToDateTime(str);
-            System.TimeSpan a2 = dt2 - val;
-            int days = a2.Days;
+            System.DateTime lastSignInDate = System.Convert.ToDateTime(signInTime);
+            System.TimeSpan elapsed = now - lastSignInDate;
+            int days = elapsed.Days;
             if (days > 1)
             {
                 dayNum = 1;
@@ -191,9 +190,9 @@ public class UIGameDailyReward : BaseUIPage
         }
         TimeReckon tr2 = Singletion<TimeReckonManager>.Instance.CreateTimeReckon(gameobject);
         tr2.StartTimerForSecond(1.0f, () => {
-            int queryGameToken = GameData.GameToken;
+            int oldToken = GameData.GameToken;
             GameData.GameToken = Singleton<GamePlayerPrefsManager>.Instance.GetIntData("PlayerToken");
-            Singletion<GameManager>.Instance.SetCurToken(queryGameToken);
+            Singletion<GameManager>.Instance.SetCurToken(oldToken);
         });
     }
 }

@@ -457,8 +457,8 @@ public class UIGameTeach : BaseUIPage
         if (!isDrag) return;
 
         CardCtrl cc = cardCtrls[0];
-        Vector3 local = UIManager.Instance.uiCamera.ScreenToWorldPoint(eventData.position);
-        cc.transform.position = new Vector2(local.x, local.y) + Deviation;
+        Vector3 worldPos = UIManager.Instance.uiCamera.ScreenToWorldPoint(eventData.position);
+        cc.transform.position = new Vector2(worldPos.x, worldPos.y) + Deviation;
 
         MergeRaycast merge = GetRaycastLine(UIManager.Instance.uiCamera.WorldToScreenPoint(cc.transform.position));
 

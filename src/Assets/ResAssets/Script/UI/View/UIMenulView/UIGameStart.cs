@@ -221,7 +221,7 @@ public class UIGameStart : BaseUIPage
             notAdsBtn.gameObject.SetActive(false);
         }
         TestExtend.SetActive(lotteryBtn, false);
-        TestExtend.SetActive(gemFactoryBtn, GameData.Level >= 5);
+        TestExtend.SetActive(gemFactoryBtn, GameData.Level >= GameStaticData.GemFactoryLevel);
         if (!GameLogic.isDebug)
             PlatformUtil.Instance().OnShowElect(Screen.width - 400, Screen.height / 2 - 200, 400, 400);
         newSkin.SetActive(DetectionNewSkin());
@@ -290,8 +290,7 @@ public class UIGameStart : BaseUIPage
                 newSkin.SetActive(DetectionNewSkin());
 
             }
-            float currentTokenValue = Singletion<GameManager>.Instance.curToken;
-            tokenText.text = Mathf.FloorToInt(currentTokenValue).ToString();
+            tokenText.text = Mathf.FloorToInt(Singletion<GameManager>.Instance.curToken).ToString();
         }
     }
 
@@ -335,35 +334,35 @@ public class UIGameStart : BaseUIPage
 
     public bool DetectionFreeToken()
     {
-        bool change = false;
-        if (GameData.ChallengeSuccessCount >= 18)
+        bool canReceive = false;
+        if (GameData.ChallengeSuccessCount >= GameStaticData.WeekChallengeReceive3)
         {
             if (Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ChallengeReceiveReward1") == 0 ||
                   Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ChallengeReceiveReward2") == 0 ||
                   Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ChallengeReceiveReward3") == 0)
             {
-                change = true;
+                canReceive = true;
             }
 
         }
-        else if (GameData.ChallengeSuccessCount >= 12)
+        else if (GameData.ChallengeSuccessCount >= GameStaticData.WeekChallengeReceive2)
         {
             if (Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ChallengeReceiveReward1") == 0 ||
                   Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ChallengeReceiveReward2") == 0)
             {
-                change = true;
+                canReceive = true;
             }
 
         }
-        else if (GameData.ChallengeSuccessCount >= 6)
+        else if (GameData.ChallengeSuccessCount >= GameStaticData.WeekChallengeReceive1)
         {
             if (Singleton<GamePlayerPrefsManager>.Instance.GetIntData("ChallengeReceiveReward1") == 0)
             {
-                change = true;
+                canReceive = true;
             }
         }
 
-        return change;
+        return canReceive;
 
     }
 }
