@@ -26,22 +26,22 @@ public class GameLogic:MonoBehaviour
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerID",GetPlayerID());
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("FirstLogin",0);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerCode",SystemInfo.deviceUniqueIdentifier);
-            Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken",20);
+            Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken",GameStaticData.GiveToken);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("GiveToken",1);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerLevel",1);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerExp",0);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerMaxNumber",5);
-            Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerSkin",1);
-            Singleton<GamePlayerPrefsManager>.Instance.SaveSkinData(new List<int>(){1});
+            Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerSkin",GameStaticData.NormalSkin);
+            Singleton<GamePlayerPrefsManager>.Instance.SaveSkinData(new List<int>(){GameStaticData.NormalSkin});
         }
         if (Singleton<GamePlayerPrefsManager>.Instance.GetIntData("GiveToken")==0)
         {
-            Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken",20);
+            Singleton<GamePlayerPrefsManager>.Instance.SaveData("PlayerToken",GameStaticData.GiveToken);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("GiveToken",1);
         }
         if (Singleton<GamePlayerPrefsManager>.Instance.GetSkinsData().Count==0)
         {
-            Singleton<GamePlayerPrefsManager>.Instance.SaveSkinData(new List<int>(){1});
+            Singleton<GamePlayerPrefsManager>.Instance.SaveSkinData(new List<int>(){GameStaticData.NormalSkin});
         }
         if (Singleton<GamePlayerPrefsManager>.Instance.GetStringData("PlayerID")==string.Empty)
         {
@@ -119,16 +119,14 @@ public class GameLogic:MonoBehaviour
 	}
 
 	private string GetPlayerID (){
-		string id = string.Empty;
 		long ms = TimeTool.ConvertDateTimeToInt (System.DateTime.Now);
 		string msStr = ms.ToString ();
 		ms -= 1400000000000L;
-		int strSecond = (int)(ms / 1000);
+		int seconds = (int)(ms / 1000);
 		string randomStr = string.Empty;
 		for (int i = 0; i < 3; i++) {
 			randomStr += msStr.Substring (RandomTool.RandomRange (0, msStr.Length), 1);
 		}
-		id = strSecond + randomStr;
-		return id;
+		return seconds + randomStr;
 	}
 }

@@ -67,8 +67,8 @@ public class GameStateRun : BaseGameState
         if(Singletion<GameManager>.Instance.isCourse || Singleton<GamePlayerPrefsManager>.Instance.GetIntData("HaveGame")==0)
         {
             Singleton<GamePlayerPrefsManager>.Instance.SaveData("HaveGame",0);
-            Singletion<GameManager>.Instance.ReviveCount=2;
-            Singletion<GameManager>.Instance.FillCount=1;
+            Singletion<GameManager>.Instance.ReviveCount=GameStaticData.ReviveCount;
+            Singletion<GameManager>.Instance.FillCount=GameStaticData.FillCount;
             Singletion<GameManager>.Instance.curScore=0;
             Singletion<GameManager>.Instance.curMaxNumber=5;
             Singletion<GameManager>.Instance.rewardDiamond=0;
@@ -96,7 +96,7 @@ public class GameStateRun : BaseGameState
         Singletion<GameManager>.Instance.isHammer = false;
         Singletion<GameManager>.Instance.isRainbow = false;
         Singletion<GameManager>.Instance.mergeStep = 0;
-        Singletion<GameManager>.Instance.diamondNeedStep = RandomTool.RandomRange(25, 35);
+        Singletion<GameManager>.Instance.diamondNeedStep = RandomTool.RandomRange(GameStaticData.DiamondMinStep, GameStaticData.DiamondMaxStep);
     }
     public override void UpdateState()
     {

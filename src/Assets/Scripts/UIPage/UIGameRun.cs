@@ -144,7 +144,7 @@ public class UIGameRun : BaseUIPage {
             if (!Singletion<GameManager>.Instance.isDrag && !Singletion<GameManager>.Instance.isHammer)
                 return;
 
-            if (GameData.GameToken < 10)
+            if (GameData.GameToken < GameStaticData.HammerPrice)
             {
                 UIManager.Instance.ShowPage<UIGameShop>();
                 return;
@@ -185,7 +185,7 @@ public class UIGameRun : BaseUIPage {
             if (!Singletion<GameManager>.Instance.isDrag &&   !Singletion<GameManager>.Instance.isRainbow)
                 return;
 
-            if (GameData.GameToken < 20)
+            if (GameData.GameToken < GameStaticData.RainbowPrice)
             {
                 UIManager.Instance.ShowPage<UIGameShop>();
                 return;
@@ -370,7 +370,7 @@ public class UIGameRun : BaseUIPage {
             CreateInitMergeItems();
             CreateInitCards();
 
-            Singletion<GameManager>.Instance.challengeFillCount -= 5;
+            Singletion<GameManager>.Instance.challengeFillCount -= GameStaticData.CardCount;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.ChallengeFillCount, Singletion<GameManager>.Instance.challengeFillCount);
             Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.HaveChallenge, 1);
 
@@ -456,11 +456,11 @@ public class UIGameRun : BaseUIPage {
         }
 
         List<int> copyList = new List<int>();
-        Singletion<GameManager>.Instance.mergeItemCtrls = new List<List<MergeItemCtrl>>(5);
-        for (int columnIndex = 0; columnIndex < 5; columnIndex++)
+        Singletion<GameManager>.Instance.mergeItemCtrls = new List<List<MergeItemCtrl>>(GameStaticData.MergeColumn);
+        for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++)
         {
-            Singletion<GameManager>.Instance.mergeItemCtrls.Add(new List<MergeItemCtrl>(5));
-            for (int lineIndex = 0; lineIndex < 5; lineIndex++)
+            Singletion<GameManager>.Instance.mergeItemCtrls.Add(new List<MergeItemCtrl>(GameStaticData.MergeLine));
+            for (int lineIndex = 0; lineIndex < GameStaticData.MergeLine; lineIndex++)
             {
                 copyList.Clear();
                 copyList.AddRange(initMergeNumberList);
@@ -495,11 +495,11 @@ public class UIGameRun : BaseUIPage {
         else if(Singletion<GameManager>.Instance.gameType == GameType.Challenge)
             CurNumberList = Singleton<GamePlayerPrefsManager>.Instance.GetChallengeMergeNumberInfo();
 
-        Singletion<GameManager>.Instance.mergeItemCtrls = new List<List<MergeItemCtrl>>(5);
-        for (int columnIndex = 0; columnIndex < 5; columnIndex++)
+        Singletion<GameManager>.Instance.mergeItemCtrls = new List<List<MergeItemCtrl>>(GameStaticData.MergeColumn);
+        for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++)
         {
-            Singletion<GameManager>.Instance.mergeItemCtrls.Add(new List<MergeItemCtrl>(5));
-            for (int lineIndex = 0; lineIndex < 5; lineIndex++)
+            Singletion<GameManager>.Instance.mergeItemCtrls.Add(new List<MergeItemCtrl>(GameStaticData.MergeLine));
+            for (int lineIndex = 0; lineIndex < GameStaticData.MergeLine; lineIndex++)
             {
                 MergeItemCtrl mic = Singletion<GameEntityManager>.Instance.CreateMergeItem(MergeFrame, CurNumberList[columnIndex][lineIndex], MergeEffectFrame);
                 mic.SetButtonClick(() => {
@@ -523,11 +523,11 @@ public class UIGameRun : BaseUIPage {
     {
         List<List<int>> CurNumberList = GameStaticData.CourseNumbers;
 
-        Singletion<GameManager>.Instance.mergeItemCtrls = new List<List<MergeItemCtrl>>(5);
-        for (int columnIndex = 0; columnIndex < 5; columnIndex++)
+        Singletion<GameManager>.Instance.mergeItemCtrls = new List<List<MergeItemCtrl>>(GameStaticData.MergeColumn);
+        for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++)
         {
-            Singletion<GameManager>.Instance.mergeItemCtrls.Add(new List<MergeItemCtrl>(5));
-            for (int lineIndex = 0; lineIndex < 5; lineIndex++)
+            Singletion<GameManager>.Instance.mergeItemCtrls.Add(new List<MergeItemCtrl>(GameStaticData.MergeLine));
+            for (int lineIndex = 0; lineIndex < GameStaticData.MergeLine; lineIndex++)
             {
                 MergeItemCtrl mic = Singletion<GameEntityManager>.Instance.CreateMergeItem(MergeFrame, CurNumberList[columnIndex][lineIndex], MergeEffectFrame);
                 mic.SetButtonClick(() => {
@@ -546,8 +546,8 @@ public class UIGameRun : BaseUIPage {
     private void MergeItemsDrop()
     {
         float planTime = 0;
-        for (int columnIndex = 0; columnIndex < 5; columnIndex++) {
-            for (int lineIndex = 0; lineIndex < 5; lineIndex++) {
+        for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++) {
+            for (int lineIndex = 0; lineIndex < GameStaticData.MergeLine; lineIndex++) {
                 MergeItemCtrl mic = Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex][lineIndex];
                 float endPos = (-MergeFrame.sizeDelta.y + MergeItemCtrl.size.y) / 2 + MergeItemCtrl.size.y * lineIndex;
                 planTime = MergeDropColumnInterval * columnIndex + MergeDropLineInterval * lineIndex;
@@ -624,9 +624,9 @@ public class UIGameRun : BaseUIPage {
     //==========================
     private void SurplusMergeItemsDrop()
     {
-        for (int columnIndex = 0; columnIndex < 5; columnIndex++)//排数
+        for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++)//排数
         {
-            if (Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count == 5)
+            if (Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count == GameStaticData.MergeLine)
                 continue;
             for (int i = 0; i < Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count; i++)//行数
             {
@@ -650,12 +650,12 @@ public class UIGameRun : BaseUIPage {
         float planTime = 0f;
         int copyCount = 0;
         List<MergeItemCtrl> copyMICS = new List<MergeItemCtrl>();
-        for (int columnIndex = 0; columnIndex < 5; columnIndex++)//排数
+        for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++)//排数
         {
-            if (Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count == 5)
+            if (Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count == GameStaticData.MergeLine)
                 continue;
             copyCount++;
-            int surplusCount = 5 - Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count;
+            int surplusCount = GameStaticData.MergeLine - Singletion<GameManager>.Instance.mergeItemCtrls[columnIndex].Count;
             
             for (int i = 0; i < surplusCount; i++)//行数
             {
@@ -689,7 +689,7 @@ public class UIGameRun : BaseUIPage {
             {
                 int ran = UnityEngine.Random.Range(0, copyMICS.Count);
                 copyMICS[ran].SetDiamond(true);
-                Singletion<GameManager>.Instance.diamondNeedStep = RandomTool.RandomRange(25, 35);
+                Singletion<GameManager>.Instance.diamondNeedStep = RandomTool.RandomRange(GameStaticData.DiamondMinStep, GameStaticData.DiamondMaxStep);
                 Singletion<GameManager>.Instance.isHaveDiamond = true;
 
                 Singletion<GameManager>.Instance.SaveDiamondMerge();
@@ -707,7 +707,7 @@ public class UIGameRun : BaseUIPage {
     //==========================
     private void CreateInitCards()
     {
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < GameStaticData.CardCount; i++)
         {
             CreateCard();
         }
@@ -960,12 +960,11 @@ public class UIGameRun : BaseUIPage {
 
     private void SupplyCard()
     {
-        if (Singletion<GameManager>.Instance.cardCtrls.Count >= 5)
+        if (Singletion<GameManager>.Instance.cardCtrls.Count >= GameStaticData.CardCount)
         {
             return;
         }
 
-        int lineIndex = Singletion<GameManager>.Instance.cardCtrls.Count;
         int number =Singletion<GameManager>.Instance.GetCardNumber();
         CardCtrl cc = Singletion<GameEntityManager>.Instance.CreateCard(CardFrame, number);
         cc.transform.localPosition = DragCardPosition[DragCardPosition.Count - 1];
@@ -977,7 +976,7 @@ public class UIGameRun : BaseUIPage {
 
     private void CreateCard()
     {
-        if (Singletion<GameManager>.Instance.cardCtrls.Count >= 5)
+        if (Singletion<GameManager>.Instance.cardCtrls.Count >= GameStaticData.CardCount)
         {
             return;
         }
@@ -1002,7 +1001,7 @@ public class UIGameRun : BaseUIPage {
     public void SupplyCardFull()
     {
         Singleton<SoundManage>.Instance.PlayMusic(SoundManage.Fill);
-        int ccCount = 5 - Singletion<GameManager>.Instance.cardCtrls.Count;
+        int ccCount = GameStaticData.CardCount - Singletion<GameManager>.Instance.cardCtrls.Count;
         for (int i = 0; i < ccCount; i++)
         {
             CreateCard();
@@ -1120,7 +1119,7 @@ public class UIGameRun : BaseUIPage {
                 PlatformUtil.Instance().OnTDEvent("使用锤子道具");
             }
             int curToken = GameData.GameToken;
-            GameData.GameToken -= 10;
+            GameData.GameToken -= GameStaticData.HammerPrice;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.PlayerToken, GameData.GameToken);
             Singletion<GameManager>.Instance.SetCurToken(curToken);
             Singletion<GameManager>.Instance.isDrag = false;
@@ -1152,7 +1151,7 @@ public class UIGameRun : BaseUIPage {
             eliminateTR.StartTimerForSecond(HammerMergeTime, () =>
             {
                 Singleton<SoundManage>.Instance.PlayMusic(SoundManage.Hammer);
-                EliminateEffectCtrl eliminateEffectCtrl = Singletion<GameEntityManager>.Instance.CreateEliminate(MergeEffectFrame, _merge.transform.position) ;
+                Singletion<GameEntityManager>.Instance.CreateEliminate(MergeEffectFrame, _merge.transform.position);
                 Singletion<GameManager>.Instance.isOperation = false;
                 EliminateMerge(_merge);
             });
@@ -1167,7 +1166,7 @@ public class UIGameRun : BaseUIPage {
                 PlatformUtil.Instance().OnTDEvent("使用彩虹道具");
             }
             int curToken = GameData.GameToken;
-            GameData.GameToken -= 20;
+            GameData.GameToken -= GameStaticData.RainbowPrice;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.PlayerToken, GameData.GameToken);
             Singletion<GameManager>.Instance.SetCurToken(curToken);
             Singletion<GameManager>.Instance.isDrag = false;
@@ -1244,15 +1243,15 @@ public class UIGameRun : BaseUIPage {
                 return;
             }
 
-            if (Singletion<GameManager>.Instance.chainStep >= 4 && GameData.Level >= 5)
+            if (Singletion<GameManager>.Instance.chainStep >= GameStaticData.ChainMinStep && GameData.Level >= GameStaticData.GemFactoryLevel)
             {
-                if ((DateTime.Now - Singletion<GameManager>.Instance.lastDebrisDate).TotalSeconds >= 60)
+                if ((DateTime.Now - Singletion<GameManager>.Instance.lastDebrisDate).TotalSeconds >= GameStaticData.DebrisInterval)
                 {
                     Singletion<GameManager>.Instance.isOperation = false;
                     Singletion<GameManager>.Instance.chainStep = 0;
                     Singletion<GameManager>.Instance.debrisCount = Singletion<GameManager>.Instance.GetDebrisCount();
                     GameData.DebrisCount += Singletion<GameManager>.Instance.debrisCount;
-                    GameData.DebrisCount = GameData.DebrisCount >= 200 ? 200 : GameData.DebrisCount;
+                    GameData.DebrisCount = GameData.DebrisCount >= GameStaticData.DebrisMaxCount ? GameStaticData.DebrisMaxCount : GameData.DebrisCount;
                     Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.DebrisCount, GameData.DebrisCount);
                   
                     Singletion<GameManager>.Instance.lastDebrisDate = DateTime.Now;
@@ -1365,7 +1364,7 @@ public class UIGameRun : BaseUIPage {
     #region 目标区
     private void CreateNormalTargetItem()
     {
-        for (int i = 1; i <= 50; i++)
+        for (int i = 1; i <= GameStaticData.MaxNumber; i++)
         {
             GameObject pre;
             if (i % 5 == 0)
@@ -1384,7 +1383,7 @@ public class UIGameRun : BaseUIPage {
     private void SetNormalTargetInfo()
     {
         int curNumberTargetIndex = 0;
-        for (int i = 0; i < 50; i++)
+        for (int i = 0; i < GameStaticData.MaxNumber; i++)
         {
             curNumberTargetIndex = i + 1;
             if (curNumberTargetIndex <= Singletion<GameManager>.Instance.curMaxNumber)
@@ -1463,7 +1462,7 @@ public class UIGameRun : BaseUIPage {
     public bool GetMergeItemsBaseStart()
     {
         for (int lineIndex = 4; lineIndex >= 0; lineIndex--) {
-            for (int columnIndex = 0; columnIndex < 5; columnIndex++) {
+            for (int columnIndex = 0; columnIndex < GameStaticData.MergeColumn; columnIndex++) {
                 if(GetMergeItemsBaseTarget(columnIndex, lineIndex, false))
                 {
                     return true;
@@ -1509,7 +1508,7 @@ public class UIGameRun : BaseUIPage {
             GetNextMergeBaseTarget(lastMerge, step + 1, _column, _line+1);
         }
 
-        if (detectionMergeList.Count < 3)
+        if (detectionMergeList.Count < GameStaticData.MinMergeCount)
             return false;
 
         if (Singletion<GameManager>.Instance.gameType == GameType.Normal)
@@ -1590,7 +1589,7 @@ public class UIGameRun : BaseUIPage {
     {
         DetectionDiamond(_merge);
         Singletion<GameManager>.Instance.mergeItemCtrls[_merge.ColumnIndex].Remove(_merge);
-        EliminateEffectCtrl eliminateCtrl = Singletion<GameEntityManager>.Instance.CreateEliminate(MergeEffectFrame, _merge.transform.position);
+        Singletion<GameEntityManager>.Instance.CreateEliminate(MergeEffectFrame, _merge.transform.position);
         _merge.RunAnimation("Eliminate", () => {
             _merge.MergeRecovery();
             SurplusMergeItemsDrop();
@@ -1629,7 +1628,7 @@ public class UIGameRun : BaseUIPage {
             });
         }
         TimeReckon mergeTR = Singletion<TimeReckonManager>.Instance.CreateTimeReckon("EliminateMerges", gameobject);
-        mergeTR.StartTimerForSecond(0.3f, () =>
+        mergeTR.StartTimerForSecond(EliminateTime, () =>
         {
             Singletion<GameManager>.Instance.challengeReachCount += eliminateList.Count;
             Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.ChallengeReachCount, Singletion<GameManager>.Instance.challengeReachCount);
@@ -1674,14 +1673,14 @@ public class UIGameRun : BaseUIPage {
             DetectionDiamond(mic);
             Singletion<GameManager>.Instance.mergeItemCtrls[mic.ColumnIndex].Remove(mic);
 
-            EliminateEffectCtrl eliminateCtrl = Singletion<GameEntityManager>.Instance.CreateEliminate(MergeEffectFrame, mic.transform.position);
+            Singletion<GameEntityManager>.Instance.CreateEliminate(MergeEffectFrame, mic.transform.position);
             mic.RunAnimation("Eliminate", () => {
                 mic.MergeRecovery();
             });
         }
 
         TimeReckon eliminateTR = Singletion<TimeReckonManager>.Instance.CreateTimeReckon("EliminateMerges", gameobject);
-        eliminateTR.StartTimerForSecond(0.3f, () =>
+        eliminateTR.StartTimerForSecond(EliminateTime, () =>
         {
             SurplusMergeItemsDrop();
         });
@@ -1708,7 +1707,7 @@ public class UIGameRun : BaseUIPage {
         TimeReckon dealyTR = Singletion<TimeReckonManager>.Instance.CreateTimeReckon("MergeAnimationTime", gameobject);
         dealyTR.StartTimerForSecond(stepCount * MergeStepData.MergeTime + 0.1f, () => {
 
-            bool isWillFill = Singletion<GameManager>.Instance.cardCtrls.Count >= 5;
+            bool isWillFill = Singletion<GameManager>.Instance.cardCtrls.Count >= GameStaticData.CardCount;
 
             _target.MergeNumber();
 
@@ -1777,7 +1776,7 @@ public class UIGameRun : BaseUIPage {
         foreach (MergeStepData item in mergetStepDataList)
         {
             DetectionDiamond(item.merge);
-            MergeScoreCtrl scoreEffect = Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, item.merge.transform.position);
+            Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, item.merge.transform.position);
 
             item.RunAnimation(stepCount - item.StepNumber, () => {
                 int index = (item.target.transform.GetSiblingIndex() - 1) < 0 ? 0 : (item.target.transform.GetSiblingIndex() - 1);
@@ -1790,11 +1789,11 @@ public class UIGameRun : BaseUIPage {
         }
 
         DetectionDiamond(_target);
-        MergeScoreCtrl easilyScoreEffect = Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, _target.transform.position);
+        Singletion<GameEntityManager>.Instance.CreateScore(MergeEffectFrame, score, _target.transform.position);
         
         SetCurScore(Singletion<GameManager>.Instance.curScore + exp);
         GameData.Exp += exp;
-        SetUpdataLevel((float)GameData.Exp / (float)GameStaticDataManager.GetLevelDataBaseIndex(GameData.Level).Exp);
+        SetUpdataLevel((float)GameData.Exp / GameStaticDataManager.GetLevelDataBaseIndex(GameData.Level).Exp);
         Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.PlayerExp, GameData.Exp);
 
         //是否升级
@@ -1815,7 +1814,7 @@ public class UIGameRun : BaseUIPage {
             upLevelTR.StartTimerForSecond(UpdateLevelTimes, () =>
             {
                 SetLevelInfo();
-                Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.PlayerToken, GameData.GameToken + 1);
+                Singleton<GamePlayerPrefsManager>.Instance.SaveData(PrefsValueName.PlayerToken, GameData.GameToken + GameStaticData.LevelUpReward);
                 UIManager.Instance.ShowPage<UIGameLevelUp>();
             });
         }
@@ -1823,11 +1822,11 @@ public class UIGameRun : BaseUIPage {
         TimeReckon dealyTR = Singletion<TimeReckonManager>.Instance.CreateTimeReckon("MergeAnimationTime", gameobject);
         dealyTR.StartTimerForSecond(stepCount * MergeStepData.MergeTime + 0.1f, () => {
 
-            bool isWillFill = Singletion<GameManager>.Instance.cardCtrls.Count >= 5;
+            bool isWillFill = Singletion<GameManager>.Instance.cardCtrls.Count >= GameStaticData.CardCount;
 
             _target.MergeNumber();
             DetectionMaxNumber(_target);
-            if (_isOperation && mergeCount >= 5)
+            if (_isOperation && mergeCount >= GameStaticData.CarryMinCount)
             {
                 Singletion<GameManager>.Instance.curCarry = Singletion<GameEntityManager>.Instance.CreateCarry(MergeEffectFrame, _target.transform.position + new Vector3(0.3f,0.3f));
                 Singletion<GameManager>.Instance.curCarry.ColumnIndex = _target.ColumnIndex;
@@ -1889,7 +1888,7 @@ public class UIGameRun : BaseUIPage {
             _merge.SetDiamond(false);
             Singletion<GameManager>.Instance.isHaveDiamond = false;
             Singletion<GameManager>.Instance.mergeStep = 0;
-            Singletion<GameManager>.Instance.diamondNeedStep = RandomTool.RandomRange(25, 35);
+            Singletion<GameManager>.Instance.diamondNeedStep = RandomTool.RandomRange(GameStaticData.DiamondMinStep, GameStaticData.DiamondMaxStep);
 
             Singletion<GameManager>.Instance.SaveDiamondMerge();
         }
@@ -1960,7 +1959,7 @@ public class UIGameRun : BaseUIPage {
         }
 
         GameStateManager.Instance.EnterNextState(GameStateEnum.Over);
-        if(GameData.Level >=5 && GameData.DebrisCount >= 100)
+        if(GameData.Level >=GameStaticData.GemFactoryLevel && GameData.DebrisCount >= 100)
             UIManager.Instance.ShowPage<UIGameGemFactory>();
     }
 
@@ -2154,8 +2153,8 @@ public class UIGameRun : BaseUIPage {
         curLevelText.text = GameData.Level.ToString();
         nextLevelText.text = (GameData.Level + 1).ToString();
 
-        levelBar.fillAmount =(float) GameData.Exp / (float)GameStaticDataManager.GetLevelDataBaseIndex(GameData.Level).Exp;
-        TestExtend.SetActive(gemFactoryBtn,GameData.Level>=5);
+        levelBar.fillAmount =(float) GameData.Exp / GameStaticDataManager.GetLevelDataBaseIndex(GameData.Level).Exp;
+        TestExtend.SetActive(gemFactoryBtn,GameData.Level>=GameStaticData.GemFactoryLevel);
     }
     #endregion
 
