@@ -422,10 +422,10 @@ public class GameManager : Singletion<GameManager>
                 //如果方块里面存放着钻石  保存在PlayerPrefs中
                 if (mergeItemCtrls[i][j].isDiamond)
                 { 
-                    DiamondMergeData temp = new DiamondMergeData();
-                    temp.ColumnIndex = mergeItemCtrls[i][j].ColumnIndex;
-                    temp.LineIndex = mergeItemCtrls[i][j].LineIndex;
-                    _data.Add(temp);
+                    DiamondMergeData diamondData = new DiamondMergeData();
+                    diamondData.ColumnIndex = mergeItemCtrls[i][j].ColumnIndex;
+                    diamondData.LineIndex = mergeItemCtrls[i][j].LineIndex;
+                    _data.Add(diamondData);
                 }
             }
         }

@@ -169,7 +169,7 @@ public class GamePlayerPrefsManager : Singleton<GamePlayerPrefsManager>
 		JsonData keptData = new JsonData();
 		foreach (string key in jsonData.Keys)
 		{
-			if (!(key == _key))
+			if (key != _key)
 			{
 				keptData[key] = jsonData[key];
 			}
