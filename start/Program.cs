@@ -99,6 +99,11 @@ public static class GameStart
                 break;
             case "click":
             case "drag":
+                if (words[0] == "drag" && words.Length < 4)
+                {
+                    output.WriteLine(Help);
+                    break;
+                }
                 GameObject go = words.Length > 1 ? Lookup(words[1]) : null;
                 if (go == null)
                 {

@@ -237,7 +237,7 @@ public class EndgameTests
         using GameHost host = new GameHost();
         int[][] board =
         {
-            new[] { 30, 31, 30, 31, 1 }, new[] { 32, 33, 10, 33, 32 }, new[] { 34, 10, 9, 10, 34 },
+            new[] { 1, 31, 30, 31, 30 }, new[] { 32, 33, 10, 33, 32 }, new[] { 34, 10, 9, 10, 34 },
             new[] { 36, 37, 10, 37, 36 }, new[] { 38, 39, 38, 39, 38 },
         };
         host.PlayNormal(Saved(new[] { 1, 1 }, board, p =>
@@ -252,9 +252,11 @@ public class EndgameTests
         // frame by frame until the carry lands: the tile it lands on held the board's smallest number and goes up by one
         CarryCtrl carry = null;
         Dictionary<MergeItemCtrl, int> before = null;
+        List<Vector3> path = new List<Vector3>();
         for (int frame = 0; frame < 600 && (carry == null || game.curCarry != null); frame++)
         {
             carry = carry ?? game.curCarry;
+            if (carry != null) path.Add(carry.transform.localPosition);
             before = game.mergeItemCtrls.SelectMany(col => col).ToDictionary(m => m, m => m.Number);
             Player.Frame();
         }
@@ -263,6 +265,9 @@ public class EndgameTests
         MergeItemCtrl raised = before.Keys.Single(m => m.Number == before[m] + 1);
         Assert.Equal(before.Values.Min(), before[raised]);
         Assert.True(Vector3.Distance(raised.transform.position, carry.transform.position) < 1f);
+        // from the middle column to the leftmost one, a row up: the path bows to its usual side, as for any carry off the edges
+        Vector3 way = path[path.Count - 1] - path[0];
+        Assert.True(path.Sum(p => way.x * (p.y - path[0].y) - way.y * (p.x - path[0].x)) < 0f);
         Assert.Equal(11, game.mergeItemCtrls[2][1].Number);
 
         Settle(() => game.isDrag);

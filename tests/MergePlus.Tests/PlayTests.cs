@@ -19,6 +19,7 @@ public class PlayTests
         using GameHost host = new GameHost();
         host.PlayNormal(p => { GameHost.SavedGame(new[] { 1, -1, 2, -2, 1 }, (0, 0, 4), (1, 0, 5), (2, 0, 5), (1, 1, 6), (2, 1, 6), (4, 0, 1))(p); p.SaveData("PlayerLevel", 20); });
         GameManager game = GameHost.Game;
+        Assert.Equal((GameStateEnum.Run, GameStateEnum.Start), (GameStateManager.Instance.gameState, GameStateManager.Instance.LastGameState.state));
         game.diamondNeedStep = 2;
         Assert.Equal(25, GameHost.Board().Length);
         Assert.Equal("+1", host.Text(Run + "Anchors_Center/CardFrame/Card(Clone)[4]/Text_Num"));

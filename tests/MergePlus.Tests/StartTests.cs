@@ -20,6 +20,11 @@ public class StartTests
         Assert.Equal("1", save["PlayerSkin"].ToString());
         Assert.True(GameHost.Shown<UIGameTeach>());
         Assert.Null(GameHost.Page<UIGameStart>());
+
+        // a drag typed without both coordinates shows the commands and the start goes on
+        StringWriter output = new StringWriter();
+        Assert.True(GameStart.Command("drag UIRoot/UIGameTeach 847", output));
+        Assert.Equal(GameStart.Help, output.ToString().Trim());
     }
 
     [Fact]

@@ -83,6 +83,7 @@ public class GameStateManager
             return;
         }
         curGameState.ExitState();
+        LastGameState = curGameState;
         curGameState = stateDic[(int)_nextState];
         curGameState.EnterState();
     }

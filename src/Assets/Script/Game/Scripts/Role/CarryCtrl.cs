@@ -105,7 +105,7 @@ public class CarryCtrl : BaseCtrl, IUIAnimator
                 waypoints[1] = waypoints[0] + center + new Vector3(-dir.y, dir.x, 0) * (length / 4);
             }
         }
-        else if (_target.ColumnIndex <= 0 && ColumnIndex <= 4)
+        else if (_target.ColumnIndex <= 0 && ColumnIndex <= 0)
         {
             if (_target.LineIndex < LineIndex)
             {
