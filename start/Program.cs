@@ -95,15 +95,15 @@ public static class GameStart
             case "quit":
                 return false;
             case "run":
-                Run(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 1f);
+                float seconds = 1f;
+                if (words.Length > 1 && !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) goto default;
+                Run(seconds);
                 break;
             case "click":
             case "drag":
-                if (words[0] == "drag" && words.Length < 4)
-                {
-                    output.WriteLine(Help);
-                    break;
-                }
+                float x = 0f, y = 0f;
+                if (words[0] == "drag" && (words.Length < 4 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                    || !float.TryParse(words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out y))) goto default;
                 GameObject go = words.Length > 1 ? Lookup(words[1]) : null;
                 if (go == null)
                 {
@@ -111,7 +111,7 @@ public static class GameStart
                     break;
                 }
                 if (words[0] == "click") Player.Click(go);
-                else Player.Drag(go, new Vector2(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture)));
+                else Player.Drag(go, new Vector2(x, y));
                 Run(1f);
                 break;
             case "background":

@@ -21,10 +21,13 @@ public class StartTests
         Assert.True(GameHost.Shown<UIGameTeach>());
         Assert.Null(GameHost.Page<UIGameStart>());
 
-        // a drag typed without both coordinates shows the commands and the start goes on
-        StringWriter output = new StringWriter();
-        Assert.True(GameStart.Command("drag UIRoot/UIGameTeach 847", output));
-        Assert.Equal(GameStart.Help, output.ToString().Trim());
+        // a drag without both coordinates, or a time that is no number, shows the commands and the start goes on
+        foreach (string line in new[] { "drag UIRoot/UIGameTeach 847", "run 2s" })
+        {
+            StringWriter output = new StringWriter();
+            Assert.True(GameStart.Command(line, output));
+            Assert.Equal(GameStart.Help, output.ToString().Trim());
+        }
     }
 
     [Fact]
