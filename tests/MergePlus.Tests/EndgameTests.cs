@@ -265,7 +265,7 @@ public class EndgameTests
         MergeItemCtrl raised = before.Keys.Single(m => m.Number == before[m] + 1);
         Assert.Equal(before.Values.Min(), before[raised]);
         Assert.True(Vector3.Distance(raised.transform.position, carry.transform.position) < 1f);
-        // from the middle column to the leftmost one, a row up: the path bows to its usual side, as for any carry off the edges
+        // from the middle column to line 0 of the leftmost one: the path bows to its usual side; only a carry that starts in the leftmost column turns it
         Vector3 way = path[path.Count - 1] - path[0];
         Assert.True(path.Sum(p => way.x * (p.y - path[0].y) - way.y * (p.x - path[0].x)) < 0f);
         Assert.Equal(11, game.mergeItemCtrls[2][1].Number);
